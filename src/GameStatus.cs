@@ -1,0 +1,16 @@
+public enum GameStatus
+{
+    /// <summary>
+    /// Starting is 0 and the default; Win is 9, the last member.
+    /// </summary>
+    Starting,
+    PreTutorial,
+    Tutorial,
+    Playing,
+    Pause,
+    WaitForTarget,
+    WaitForFirework,
+    GameOver,
+    PreWin,
+    Win,
+}

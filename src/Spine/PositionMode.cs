@@ -1,0 +1,4 @@
+namespace Spine {
+	/// <summary>Controls the position mode of <see cref="PathConstraint"/> position values.</summary>
+	public enum PositionMode { Fixed, Percent }
+}
