@@ -949,7 +949,7 @@ public class Ball : MeshObject
         }
         if (hasFreeze)
         {
-            RemoveFreeze(goExplode: true);
+            RemoveFreeze(freezeToo: true);
         }
         if (hasCloud && isColorBall)
         {

@@ -19,6 +19,8 @@ public enum BallType
     bomb_1 = 13,
     bomb_2 = 14,
     bomb_3 = 15,
+    bomb_large = bomb_1,
+    bomb_small = bomb_3,
     chameleon = 16,
     freeze = 17,
     electric = 18,

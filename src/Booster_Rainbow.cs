@@ -14,6 +14,7 @@ public class Booster_Rainbow : Booster
 
     List<MeshObject> ballsWithCloudsBoosters = new List<MeshObject>();
     Queue<MeshObject> queue = new Queue<MeshObject>();
+    List<MeshObject> list = new List<MeshObject>();
     public override void OnTriggerStay2D(Collider2D other)
     {
         OnTriggerEnter2D(other);

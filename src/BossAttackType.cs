@@ -4,5 +4,6 @@ public enum BossAttackType
     /// Chain is 0 and Cloud is 1, unlike the Addons values.
     /// </summary>
     Chain,
-    Cloud
+    Cloud,
+    none = Chain
 }

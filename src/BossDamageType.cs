@@ -1,7 +1,8 @@
 public enum BossDamageType
 {
     /// <summary>
-    /// This is the only member; it has value 0, which is also the default.
+    /// ClearTheTop is the only value; it is 0, which is also the default.
     /// </summary>
     ClearTheTop,
+    oneItem = ClearTheTop,
 }

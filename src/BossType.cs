@@ -4,5 +4,6 @@ public enum BossType
     /// None is 0, so an unset BossType field reads as None.
     /// </summary>
     None,
-    Boss1
+    Boss1,
+    none = None
 }

@@ -4,7 +4,7 @@
 public enum CardType
 {
     /// <summary>
-    /// Starts at 47; each later card is one higher, ending with card_B_d at 63.
+    /// Starts at 47; each later card is one higher, ending with card_big_BR at 65.
     /// </summary>
     card_2 = 47,
     card_3,
@@ -22,5 +22,7 @@ public enum CardType
     card_B_a,
     card_B_b,
     card_B_c,
-    card_B_d
+    card_B_d,
+    card_big_ULU,
+    card_big_BR
 }

@@ -5,5 +5,6 @@ public enum CharacterType
     /// </summary>
     Alice,
     Rabbit,
-    Cat
+    Cat,
+    none = Alice
 }

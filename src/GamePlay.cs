@@ -7,8 +7,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public delegate void VoidEventHandler();
-
 /// <summary>
 /// Match controller for one level; the static Instance is set in Awake, so other scripts can reach
 /// it only after this object has woken.

@@ -1,7 +1,7 @@
 public enum GameStatus
 {
     /// <summary>
-    /// Starting is 0 and the default; Win is 9, the last member.
+    /// Starting is 0 and the default; Win is 9, the last value.
     /// </summary>
     Starting,
     PreTutorial,
@@ -13,4 +13,6 @@ public enum GameStatus
     GameOver,
     PreWin,
     Win,
+    Init = Starting,
+    Nothing = Starting,
 }

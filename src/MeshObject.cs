@@ -507,7 +507,7 @@ public class MeshObject : MonoBehaviour
     {
         RemoveFromMeshPointOnStartFalling();
     }
-    public void ExplodeDelayed(bool checkAround)
+    public void ExplodeDelayed(bool checkAround = false)
     {
         if (checkAround)
         {

@@ -53,7 +53,7 @@ public class MeshPoint : MonoBehaviour
 
         Mover.Instance.AddMeshObject(obj);
         
-        if (obj.isColorBall && (obj as Ball).colorBall.mainColor < SColorBall.ColorType.Random)
+        if (obj.isColorBall && (obj as Ball).colorBall.mainColor < BallType.random)
         {
             ColorBallScript.addColorFromGame((obj as Ball).colorBall.mainColor);
         }

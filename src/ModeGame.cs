@@ -6,4 +6,9 @@ public enum ModeGame
     Top,
     Rounded,
     Cards,
+    Adventure = Top,
+    Points = Top,
+    Classic = Top,
+    Lifes = Top,
+    Normal = Top,
 }

@@ -3,11 +3,6 @@ using TMPro;
 using UnityEngine.UI;
 using SmartLocalization;
 
-/// <summary>
-/// Choose the text and sprite shown by Popup_Error.
-/// </summary>
-public enum ErrorType { NoInternet, VideoAdsFailed, FullLives, Other }
-
 public class Popup_Error : Popup {
 
     public TextMeshProUGUI description;

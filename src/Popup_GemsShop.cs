@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using Stores;
 
 /// <summary>
 /// Gem pack shop. Prices come from the store, and exactly six packs are expected.

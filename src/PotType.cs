@@ -4,5 +4,6 @@ public enum PotType
     /// Mushrooms is 0 and the default; Cups is 1.
     /// </summary>
     Mushrooms,
-    Cups
+    Cups,
+    pot1 = Mushrooms
 }

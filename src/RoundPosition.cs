@@ -5,5 +5,6 @@ public enum RoundPosition
     /// </summary>
     Center,
     Left,
-    Right
+    Right,
+    none = Center
 }

@@ -149,7 +149,7 @@ public class SoundBase : MonoBehaviour
 
     private HashSet<int> timeLock = new HashSet<int>();
 
-    public static void PlayOneShotTimeLock(AudioClip ac, float time)
+    public static void PlayOneShotTimeLock(AudioClip ac, float time = 0.05f)
     {
         // The lock is keyed per clip, so two callers with the same clip share one cooldown.
         int id = ac.GetHashCode();
@@ -160,7 +160,7 @@ public class SoundBase : MonoBehaviour
         }
     }
 
-    public static void PlayOneShotTimeLock(AudioClip[] array, float time)
+    public static void PlayOneShotTimeLock(AudioClip[] array, float time = 0.05f)
     {
         // The key is the array's hash, so the lock covers the whole group, not each clip in it.
         int id = array.GetHashCode();

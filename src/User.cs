@@ -183,7 +183,7 @@ public class User
     /// Method that adds lives and updates the refill timer
     /// </summary>
     /// <param name="count"></param>
-    public void AddLife(int count, bool shouldSubstract)
+    public void AddLife(int count = 1, bool shouldSubstract = false)
     {
 		// A zero or negative count does nothing. Lives are not capped at LifesMax here.
 		if (count > 0)
@@ -341,7 +341,7 @@ public class User
     /// <summary>
     /// Method that substract the boosters count for after-level bought in-game
     /// </summary>
-    public void SpendBoosters(BoosterType boostType, int count)
+    public void SpendBoosters(BoosterType boostType, int count = 1)
     {
         switch (boostType)
         {

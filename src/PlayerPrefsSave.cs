@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class PlayerPrefsSave
+{
+    public static void Save()
+    {
+        PlayerPrefs.Save();
+    }
+}
