@@ -160,13 +160,15 @@ public class DrawLine : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoint
         path.Add(start);
         for (int i = 0; i <= maxBounces; i++)
         {
-            RaycastHit2D hit = Cast(start, dir, distance);
-            if (hit.collider == null)
+            // Hits come nearest first.
+            RaycastHit2D[] hits = Physics2D.LinecastAll(start, start + dir * distance, layerMask);
+            if (hits.Length == 0)
             {
                 path.Add(start + dir * distance);
                 break;
             }
 
+            RaycastHit2D hit = hits[0];
             path.Add(hit.point);
             if (hit.collider.gameObject.layer != layerSideBorder)
             {
@@ -181,19 +183,6 @@ public class DrawLine : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoint
         path.Add(path[path.Count - 1] + dir);
         waypoints = path.ToArray();
         return target;
-    }
-
-    RaycastHit2D Cast(Vector2 start, Vector2 dir, float distance)
-    {
-        RaycastHit2D nearest = new RaycastHit2D();
-        foreach (RaycastHit2D hit in Physics2D.LinecastAll(start, start + dir * distance, layerMask))
-        {
-            if (nearest.collider == null || hit.fraction < nearest.fraction)
-            {
-                nearest = hit;
-            }
-        }
-        return nearest;
     }
 
     /// <summary>

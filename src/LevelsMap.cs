@@ -151,7 +151,8 @@ public class LevelsMap : MonoBehaviour
     void ScrollTo(int number)
     {
         float view = ((RectTransform)content.parent).rect.height;
-        float y = Mathf.Clamp(view / 2 - GetLevelY(number), view - maxLevels * levelSpacing, 0);
+        float bottom = view - maxLevels * levelSpacing;
+        float y = Mathf.Clamp(view / 2 - GetLevelY(number), bottom < 0 ? bottom : 0, 0);
         content.anchoredPosition = new Vector2(0, y);
     }
 }
