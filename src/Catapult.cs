@@ -388,7 +388,7 @@ public class Catapult : MonoBehaviour {
 	/// launcher.
 	/// </summary>
 	public void CreateBall(GameObject box, BallType type = BallType.random) {
-		Ball ball = Creator.Instance.CreateBall(box.transform.position, type).GetComponent<Ball>();
+		Ball ball = Creator.Instance.CreateBall(box.transform.position, type, true).GetComponent<Ball>();
 		if(ball.spriteRenderer != null) ball.spriteRenderer.sortingOrder = 99;
 		if(box == boxBooster) {
 			boxBoosterAnim.AnimationName = null;

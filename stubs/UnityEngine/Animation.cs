@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Animation, AnimationState and Animator (nothing moves; every clip lasts one second of game time).
+// Stand-in for UnityEngine's Animation, AnimationState and Animator (nothing moves; every clip lasts one second of game time; an Animator sends the animation events that host/ gives it).
 namespace UnityEngine
 {
     public class Animation : Behaviour
@@ -39,6 +39,32 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public void SetTrigger(string name) { }
+        static readonly System.Collections.Generic.List<Animator> all = new System.Collections.Generic.List<Animator>();
+        // host: the animation events of each state ("" is the state played on activation): seconds of unscaled time, message to the object's scripts
+        public System.Collections.Generic.Dictionary<string, (float time, string message)[]> events = new System.Collections.Generic.Dictionary<string, (float, string)[]>();
+        string state;
+        float clock;
+        bool shown;
+
+        static Animator() { Engine.FrameUpdate += () => { all.RemoveAll(a => a.destroyed); foreach (var a in all.ToArray()) a.Run(); }; }
+
+        public Animator() { all.Add(this); }
+
+        public void SetTrigger(string name)
+        {
+            state = name;
+            clock = 0;
+        }
+
+        void Run()
+        {
+            if (!isActiveAndEnabled) { shown = false; return; }
+            if (!shown) { shown = true; SetTrigger(""); }
+            float from = clock;
+            clock += Time.unscaledDeltaTime;
+            if (events.TryGetValue(state, out var list))
+                foreach (var e in list)
+                    if (e.time >= from && e.time < clock) gameObject.SendMessageInternal(e.message);
+        }
     }
 }
