@@ -74,7 +74,7 @@ namespace UnityEngine
 
         public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.m == this && i.name == methodName); }
 
-        public static void print(object message) { Console.WriteLine(message); }
+        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
