@@ -58,7 +58,13 @@ namespace Host
 
         static void Step(int frames)
         {
-            for (int i = 0; i < frames && !Application.quitCalled; i++) Engine.Step(frame);
+            for (int i = 0; i < frames && !Application.quitCalled; i++)
+            {
+                var last = Scenes.roots.LastOrDefault();
+                Engine.Step(frame);
+                // a scene loads at the end of a frame and starts in the next one, before any input
+                if (i == frames - 1 && !ReferenceEquals(last, Scenes.roots.LastOrDefault())) frames++;
+            }
         }
 
         static void Run(string[] w)
@@ -106,7 +112,7 @@ namespace Host
         }
 
         // the handler a button would call: on the open popup first, then on the topmost other popup, then on the other
-        // active objects; "Object.Handler" names the object, which may be inactive (a popup that the button opens)
+        // active objects; "Object.Handler" names the object (or its label), which may be inactive (a popup that the button opens)
         static void Press(string name, string arg)
         {
             var scripts = Scripts();
@@ -114,7 +120,7 @@ namespace Host
             var target = dot > 0 ? name.Substring(0, dot) : null;
             name = name.Substring(dot + 1);
             Func<MonoBehaviour, int> rank = c => c == Popup.currentPopup ? 0 : c is Popup ? 1 : 2;
-            foreach (var c in scripts.Where(c => target == null ? c.isActiveAndEnabled : c.name == target)
+            foreach (var c in scripts.Where(c => target == null ? c.isActiveAndEnabled : c.name == target || c.GetComponentInChildren<TextMeshProUGUI>()?.text == target)
                 .OrderBy(rank).ThenBy(c => rank(c) == 1 ? -scripts.IndexOf(c) : scripts.IndexOf(c)))
             {
                 var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
@@ -123,6 +129,12 @@ namespace Host
                 if (m == null) continue;
                 var ps = m.GetParameters();
                 var args = ps.Select((p, i) => i == 0 && arg != null ? Arg(arg, p.ParameterType) : p.DefaultValue).ToArray();
+                // a button that is not interactable takes no tap
+                if (args.Length > 0 && args[0] is Component b && b.GetComponentInChildren<UnityEngine.UI.Button>()?.interactable == false)
+                {
+                    Console.WriteLine("not interactable: " + arg);
+                    return;
+                }
                 Console.WriteLine("-> " + c.name + " " + c.GetType().Name + "." + name + "(" + arg + ")");
                 m.Invoke(c, args);
                 return;
@@ -169,8 +181,13 @@ namespace Host
             var scene = SceneManager.GetActiveScene().name;
             s.Add(("scene", scene));
             foreach (var p in Scripts().OfType<Popup>().Where(p => p.gameObject.activeInHierarchy))
+            {
+                // the stars a popup shows, when it has any
+                var stars = new[] { "star1", "star2", "star3" }.Select(n => p.transform.Find(n)).Where(t => t != null).ToList();
                 s.Add(("popup " + p.name, (p == Popup.currentPopup ? "(open) " : "") + string.Join(" | ",
-                    p.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)))));
+                    p.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t))
+                    .Concat(stars.Count > 0 ? new[] { stars.Count(t => t.gameObject.activeSelf) + " stars" } : new string[0]))));
+            }
             if (LevelData.level > 0) s.Add(("level", LevelData.level + " mode " + LevelData.mode));
             var play = GamePlay.Instance;
             if (scene == "game" && play != null)
@@ -179,6 +196,14 @@ namespace Host
                 s.Add(("score", play.Score + " stars " + play.Stars));
                 s.Add(("moves", play.LimitAmount.ToString()));
                 s.Add(("targets", play.TargetCounter + "/" + play.TotalTargets));
+                if (Indicator.Instance != null) s.Add(("combo", play.ComboCount + " meter " + Indicator.Instance.level));
+                var dots = Engine.LiveObjects.Count(g => g.activeInHierarchy && g.GetComponent<LinePoint>() != null);
+                if (dots > 0) s.Add(("aim", dots + " dots, " + (DrawLine.Instance.waypoints.Length - 4) + " wall bounces"));
+                // a rounded grid turns; another scrolls, its upper rows leaving the view
+                var cam = Camera.main;
+                if (Creator.Instance != null && Creator.Instance.squares.Count > 0)
+                    s.Add(("grid", LevelData.mode == ModeGame.Rounded ? "turned " + Mathf.RoundToInt(Creator.Instance.Meshes.transform.eulerAngles.z) : "from row "
+                        + Creator.Instance.squares.Where(q => q.transform.position.y < cam.transform.position.y + cam.orthographicSize).Min(q => q.row)));
                 if (Creator.Instance != null)
                     foreach (var row in Creator.Instance.squares.Where(q => q != null).GroupBy(q => q.row).OrderBy(r => r.Key))
                         if (row.Any(q => q.meshObject != null))
@@ -197,6 +222,22 @@ namespace Host
             s.Add(("lives", u.lives.count + (refill.isActive ? " refill in " + refill.GetTimeLeft().ToString(@"mm\:ss") : "")));
             s.Add(("boosters", "fire " + u.fireBooster.count + " magic " + u.magicBooster.count + " rainbow " + u.rainbowBooster.count));
             s.Add(("potions", u.elixir1.count + " " + u.elixir2.count + " " + u.elixir3.count));
+            if (FBConnect.isLoggedIn && FBConnect.Instance.uid != "")
+                s.Add(("facebook", u.username + " " + u.email + (PlayerPrefs.HasKey("FBProfilePicture") ? " picture" : "") + " friends " + string.Join(" ", FBConnect.Instance.friends.Select(f => f.name))));
+            var sound = SoundBase._Instance;
+            if (sound != null)
+                s.Add(("sound", (sound.audioSource.volume > 0 ? "on" : "off") + ", music " + (sound.musicSource.isPlaying ? sound.musicSource.clip.name + (sound.musicSource.volume > 0 ? "" : " muted") : "stopped")));
+            foreach (var b in Scripts().OfType<AchievementMapButton>().Where(b => b.isActiveAndEnabled && b.alert.activeSelf))
+                s.Add(("achievements to claim", b.counter.text));
+            foreach (var l in Scripts().OfType<LocalizationManager>().Where(l => l.isActiveAndEnabled))
+                s.Add(("label " + l.name, l.label.text));
+            foreach (var n in UTNotifications.Manager.Instance.scheduled)
+                s.Add(("notification " + (GameNotificationType)n.id, n.time.ToString("u") + " " + n.text));
+            foreach (var d in Scripts().OfType<DailyRewardMapButton>().Where(b => b.isActiveAndEnabled))
+                s.Add(("daily reward badge", d.alert.activeSelf ? "on" : "off"));
+            foreach (var d in Scripts().OfType<Popup_DailyRewards>().Where(p => p.gameObject.activeInHierarchy))
+                s.Add(("daily rewards", string.Join(", ", d.buttons.Where(b => b.rewarded.activeSelf || b.missed.activeSelf || b.button.interactable)
+                    .Select(b => b.day + (b.rewarded.activeSelf ? " claimed" : b.missed.activeSelf ? " missed" : " open")))));
             return s;
         }
 

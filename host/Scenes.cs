@@ -186,7 +186,13 @@ namespace Host
                 return a;
             }
             if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract) return null;
-            if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) return Activator.CreateInstance(t, true);
+            if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject))
+            {
+                // an asset is named after its field, as its file would be
+                var o = (Object)Activator.CreateInstance(t, true);
+                o._name = name;
+                return o;
+            }
             var key = prefabs.ContainsKey(f.DeclaringType.Name + "." + f.Name) ? f.DeclaringType.Name + "." + f.Name
                 : prefabs.ContainsKey(name) || f.Name.ToLower().Contains("prefab") && f.Name != "cell_prefab" ? name : null;
             if (key != null)
@@ -247,6 +253,8 @@ namespace Host
             }
             Prefab("ball_center_prefab").tag = "centerball";
             Prefab("ball_teleport_prefab").tag = "teleport";
+            // a game track lasts two minutes
+            foreach (var clip in Prefab("Prefabs/SoundBase").GetComponent<SoundBase>().bgGame) clip.length = 120;
             var tutorials = new[] { "1", "aliceBooster", "rabbitBooster", "catBooster", "cloudBoss" };
             for (int i = 0; i < tutorials.Length; i++)
             {
@@ -296,8 +304,8 @@ namespace Host
                 Root("BoostersPicker", new Vector3(0, -3.8f, 0), typeof(BoostersPicker));
                 Root("BallChanger", Vector3.zero, typeof(BallChanger));
                 Root("DrawLine", Vector3.zero, typeof(DrawLine));
-                // placed so that a rounded level, which Creator sets by local position, is centred in the view
-                Root("Creator", new Vector3(-1.1f, 1.7f, 0), typeof(Creator));
+                // the grid's world and local heights agree (Mover scrolls by local y); a rounded level, set by local position, is centred across
+                Root("Creator", new Vector3(-1.1f, 0, 0), typeof(Creator));
             }
             foreach (var r in roots.Skip(first).ToList()) Wire(r, false);
             if (scene == "map")
@@ -313,8 +321,21 @@ namespace Host
                 p.stopTime = n != "MenuPreTutorial" && n != "MenuOutOfBalls" && n != "MenuYouWon";
                 p.saveGameStatus = n == "MenuLeave" || n == "Settings";
             }
+            // the level-complete stars appear one by one
+            foreach (var c in scripts.OfType<Popup_MenuComplete>())
+                foreach (var star in new[] { c.star1, c.star2, c.star3 }) star.SetActive(false);
+            // a potion's count sits on a badge of its own, which a free potion hides
+            foreach (var m in scripts.OfType<Popup_MenuPlay>())
+                foreach (var (e, l) in new[] { (m.elixir1, m.elixir1Label), (m.elixir2, m.elixir2Label), (m.elixir3, m.elixir3Label) })
+                    l.transform.SetParent(Obj("Badge", e).transform, false);
+            // the info panel is closed until Info opens it
+            foreach (var st in scripts.OfType<Popup_Settings>())
+            {
+                Obj("Title", st.Popup_Info, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Info";
+                st.Popup_Info.SetActive(false);
+            }
             foreach (var d in scripts.OfType<Popup_DailyRewards>())
-                for (int i = 0; i < d.buttons.Length; i++) d.buttons[i].day = i + 1;
+                for (int i = 0; i < d.buttons.Length; i++) d.buttons[i].gameObject._name = "Day" + (d.buttons[i].day = i + 1);
             foreach (var r in roots.Skip(first).ToList()) r.SetActive(!r.GetComponent<Popup>());
         }
 
@@ -376,6 +397,20 @@ namespace Host
                 logos[i].GetComponent<BoosterLogo>().boosterType = BoosterType.Elixir1 + i;
                 logos[i].SetActive(false);
             }
+            // bugs wait beyond the side walls and fly over the space below the grid, where falling balls hit them
+            var bugs = Obj("Bugs", null);
+            bugs.GetComponent<RectTransform>().sizeDelta = new Vector2(9, 2);
+            var sets = new[] { play.bugs1, play.bugs2, play.bugs3 };
+            for (int k = 0; k < 3; k++)
+                foreach (var bug in sets[k])
+            {
+                bug.type = (BugType)k;
+                bug.bugMover.transform.SetParent(bugs.transform, false);
+                bug.bugMover.transform.localPosition = new Vector3(k == 1 ? 6 : -6, 0, 0);
+                bug.transform.SetParent(bug.bugMover.transform, false);
+                bug.gameObject.AddComponent<CircleCollider2D>().radius = 0.4f;
+            }
+            Wire(Obj("FBShareButton", Get<Popups_Base>().MenuComplete.gameObject, typeof(FBShareButton)), false);
         }
     }
 }

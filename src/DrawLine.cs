@@ -27,6 +27,7 @@ public class DrawLine : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoint
 
     private const float maxDistance = 30f;
     private const int maxBounces = 4;
+    private const float ballRadius = 0.3f;
 
     private List<LinePoint> points = new List<LinePoint>();
     private List<Vector2> path = new List<Vector2>();
@@ -169,16 +170,19 @@ public class DrawLine : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoint
             }
 
             RaycastHit2D hit = hits[0];
-            path.Add(hit.point);
             if (hit.collider.gameObject.layer != layerSideBorder)
             {
+                path.Add(hit.point);
                 target = hit.collider.GetComponent<ColorBallScript>();
                 break;
             }
 
-            distance -= Vector2.Distance(start, hit.point);
+            // The ball turns where its edge, not its centre, meets the wall.
+            Vector2 point = hit.point - dir * (ballRadius / Mathf.Abs(dir.x));
+            path.Add(point);
+            distance -= Vector2.Distance(start, point);
             dir = new Vector2(-dir.x, dir.y);
-            start = hit.point + dir * 0.01f;
+            start = point + dir * 0.01f;
         }
         path.Add(path[path.Count - 1] + dir);
         waypoints = path.ToArray();

@@ -129,11 +129,11 @@ public class LevelsMap : MonoBehaviour
     }
 
     /// <summary>
-    /// A time-locked level answers through its TimeLockLevel instead.
+    /// A locked level's button takes no tap; a time-locked one answers through its TimeLockLevel.
     /// </summary>
     void TouchLevel(int number)
     {
-        if (!InitScript.user.IsLevelTimeLocked(number))
+        if (!InitScript.user.IsLevelLocked(number) && !InitScript.user.IsLevelTimeLocked(number))
         {
             InitScript.Instance.TouchedLevel(number);
         }

@@ -46,12 +46,14 @@ namespace Firebase.RemoteConfig
             {
                 Info.LastFetchStatus = LastFetchStatus.Failure;
                 Info.LastFetchFailureReason = FetchFailureReason.Error;
+                Engine.Record("RemoteConfig fetch Failure");
                 return Task.FromException(new Exception("Network unreachable"));
             }
             string file = Environment.GetEnvironmentVariable("GAME_REMOTE_CONFIG");
             if (string.IsNullOrEmpty(file)) file = "remote-config.json";
             fetched = File.Exists(file) ? ((Dictionary<string, object>)Json.Deserialize(File.ReadAllText(file))).ToDictionary(item => item.Key, item => Text(item.Value)) : new Dictionary<string, string>();
             Info.LastFetchStatus = LastFetchStatus.Success;
+            Engine.Record("RemoteConfig fetch Success {" + string.Join(",", fetched.Select(item => item.Key + "=" + item.Value)) + "}");
             return Task.CompletedTask;
         }
 

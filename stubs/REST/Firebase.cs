@@ -58,6 +58,7 @@ namespace REST
                 node[keys.Last()] = value;
             }
             File.WriteAllText(FileName(), (Clean(root) ?? new JsonObject()).ToJsonString());
+            UnityEngine.Engine.Record("Database " + path.TrimStart('/') + " = " + (value == null ? "null" : value.ToJsonString()));
         }
 
         static string FileName()

@@ -1,0 +1,129 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class OnlineTests
+{
+    static readonly string[] connect = { "press OpenConnectToFBPopup", "wait 1", "press ConnectToFB", "wait 2" };
+    static readonly string[] playLevel1 = { "press LoadScene map", "press TouchLevel 1", "press Play", "wait 1" };
+
+    static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
+
+    // Play.RunIn with the network unreachable (GAME_NETWORK=none)
+    static string Offline(string dir, params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Game.dll")) { WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true };
+        foreach (var key in new[] { "GAME_PREFS", "GAME_DB", "GAME_LANGUAGE", "GAME_FB_ACCOUNT", "GAME_REMOTE_CONFIG" }) start.Environment.Remove(key);
+        start.Environment["GAME_NETWORK"] = "none";
+        using var p = Process.Start(start);
+        p.StandardInput.Write(string.Join("\n", commands) + "\n");
+        p.StandardInput.Close();
+        return p.StandardOutput.ReadToEnd();
+    }
+
+    [Fact]
+    public void ConnectShowsTheProfileUploadsANewUserAndMirrorsLaterSaves()
+    {
+        string output = Play.Run(Then(Then(connect, "state"), playLevel1));
+
+        Assert.Contains("facebook: Local Player player@example.com picture friends Anna Ben Clara", output);
+        Assert.Contains("gems: 60", output);
+        Assert.Contains("> Analytics Connected To FB {}", output);
+        Assert.Matches("> Database users/100001 = .*\"gems\":\\{\"count\":60", output);
+        Assert.Contains("> Database users/100001/lives = {\"count\":4", output);
+    }
+
+    [Fact]
+    public void ConnectWithoutNetworkOrCancelledShowsTheError()
+    {
+        string offline = Offline(Play.NewFolder(), "press OpenConnectToFBPopup");
+        string dir = Play.NewFolder();
+        File.WriteAllText(Path.Combine(dir, "facebook-account.json"), "{\"id\":\"42\",\"name\":\"Ada\",\"cancel\":true}");
+        string cancelled = Play.RunIn(dir, connect);
+
+        Assert.Contains("popup Error: (open) No internet connection.", offline);
+        Assert.DoesNotContain("ConnectToFB", offline.Replace("OpenConnectToFBPopup", ""));
+        Assert.Contains("popup Error: (open) Something went wrong. Please try again.", cancelled);
+        Assert.DoesNotContain("facebook:", cancelled);
+        Assert.DoesNotContain("> Database", cancelled);
+    }
+
+    [Fact]
+    public void InviteFriendsFromTheAccountFileSendsTheRequest()
+    {
+        string dir = Play.NewFolder();
+        File.WriteAllText(Path.Combine(dir, "facebook-account.json"),
+            "{\"id\":\"42\",\"name\":\"Ada Byron\",\"email\":\"ada@example.com\",\"friends\":[{\"id\":\"43\",\"name\":\"Grace Hopper\"},{\"id\":\"44\",\"name\":\"Alan Turing\"}]}");
+        string output = Play.RunIn(dir, Then(connect, "press LoadScene map", "press Send", "wait 1"));
+
+        Assert.Contains("popup InviteFriends: (open) Grace | Alan", output);
+        Assert.Contains("> FB.AppRequest \"Come play this game!\" to 43,44", output);
+        Assert.Contains("popup InviteFriends: -", output);
+    }
+
+    [Fact]
+    public void ShareFirstSignsInThenSharesTheLevel()
+    {
+        string output = Play.Run(Then(playLevel1, "wait 5", "press Play", "press MenuComplete.Show", "wait 1", "press Share", "wait 1", "state", "press Share"));
+
+        int signedIn = output.IndexOf("facebook: Local Player");
+        Assert.True(signedIn > 0 && output.IndexOf("> FB.FeedShare") > signedIn);
+        Assert.Contains("> FB.FeedShare http://www.puzzle-studio.example/test_php.php?level=1&stars=0&points=0", output);
+        Assert.Contains("popup MenuComplete: (open) Level 1 | 0 | Shared!", output);
+    }
+
+    [Fact]
+    public void LaterLoginOnAnotherDeviceTakesTheSavedUserAndOfflineNothingIsMirrored()
+    {
+        string first = Play.NewFolder(), second = Play.NewFolder();
+        Play.RunIn(first, Then(connect, playLevel1));
+        File.Copy(Path.Combine(first, "database.json"), Path.Combine(second, "database.json"));
+        string merged = Play.RunIn(second, connect);
+        string offline = Offline(first, playLevel1);
+
+        Assert.Contains("lives: 4 refill in", merged);
+        Assert.Contains("gems: 60", merged);
+        Assert.DoesNotContain("> Database users/100001 =", merged);
+        Assert.Contains("lives: 3", offline);
+        Assert.DoesNotContain("> Database", offline);
+    }
+
+    [Fact]
+    public void StartInitialisesAdsAndFetchedRemoteConfigOffersTheUpdate()
+    {
+        string dir = Play.NewFolder(), offlineDir = Play.NewFolder();
+        foreach (var d in new[] { dir, offlineDir }) File.WriteAllText(Path.Combine(d, "remote-config.json"), "{\"version_android\":\"2.0\"}");
+        string output = Play.RunIn(dir, "press LoadScene map", "wait 1");
+        string offline = Offline(offlineDir, "press LoadScene map", "wait 1");
+
+        Assert.Contains("> Advertisement.Initialize", output);
+        Assert.Contains("> RemoteConfig fetch Success {version_android=2.0}", output);
+        Assert.Contains("popup UpdateApp: (open)", output);
+        Assert.Contains("> RemoteConfig fetch Failure", offline);
+        Assert.DoesNotContain("UpdateApp", offline);
+    }
+
+    [Fact]
+    public void RefillingLivesCancelsTheRefillNotificationAndTracksThePurchase()
+    {
+        string output = Play.Run(Then(playLevel1, "press MenuBuyLifes.Refill"));
+
+        Assert.Matches("notification RefilledLives: .* Your lives are full again!", output);
+        Assert.Contains("notification RefilledLives: -", output);
+        Assert.Contains("> Analytics Shop Refill Lives {Location=Buy from Map}", output);
+        Assert.Contains("> FirebaseAnalytics Shop_Refill_Lives {Location=Buy from Map}", output);
+    }
+
+    [Fact]
+    public void DailyRewardGoesByTheDeviceClockWithoutTimeServerAndNeedsTheNetwork()
+    {
+        string[] claim = { "press LoadScene map", "press DailyRewards.ClaimDay Day1" };
+        string output = Play.Run(claim);
+        string offline = Offline(Play.NewFolder(), claim);
+
+        Assert.Contains("popup DailyRewardsClaim: (open) Day 1", output);
+        Assert.Contains("popup Error: (open) No internet connection.", offline);
+        Assert.DoesNotContain("DailyRewardsClaim", offline);
+    }
+}
