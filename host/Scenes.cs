@@ -253,6 +253,8 @@ namespace Host
             }
             Prefab("ball_center_prefab").tag = "centerball";
             Prefab("ball_teleport_prefab").tag = "teleport";
+            // every card is one of its level's targets
+            foreach (var key in new[] { "card_prefab", "card_big_prefab", "card_bigUpside_prefab" }) Prefab(key).GetComponent<Card>().isTarget = true;
             // a game track lasts two minutes
             foreach (var clip in Prefab("Prefabs/SoundBase").GetComponent<SoundBase>().bgGame) clip.length = 120;
             var tutorials = new[] { "1", "aliceBooster", "rabbitBooster", "catBooster", "cloudBoss" };
@@ -403,13 +405,13 @@ namespace Host
             var sets = new[] { play.bugs1, play.bugs2, play.bugs3 };
             for (int k = 0; k < 3; k++)
                 foreach (var bug in sets[k])
-            {
-                bug.type = (BugType)k;
-                bug.bugMover.transform.SetParent(bugs.transform, false);
-                bug.bugMover.transform.localPosition = new Vector3(k == 1 ? 6 : -6, 0, 0);
-                bug.transform.SetParent(bug.bugMover.transform, false);
-                bug.gameObject.AddComponent<CircleCollider2D>().radius = 0.4f;
-            }
+                {
+                    bug.type = (BugType)k;
+                    bug.bugMover.transform.SetParent(bugs.transform, false);
+                    bug.bugMover.transform.localPosition = new Vector3(k == 1 ? 6 : -6, 0, 0);
+                    bug.transform.SetParent(bug.bugMover.transform, false);
+                    bug.gameObject.AddComponent<CircleCollider2D>().radius = 0.4f;
+                }
             Wire(Obj("FBShareButton", Get<Popups_Base>().MenuComplete.gameObject, typeof(FBShareButton)), false);
         }
     }
