@@ -24,17 +24,6 @@ public class MetaTests
     static readonly string[] leaveALevel = { "press LoadScene map", "press TouchLevel 2", "press Play", "wait 6",
         "press Settings.ShowSettings", "press Quit", "press Leave", "wait 1" };
 
-    // the program with one more setting
-    static string RunWith(string key, string value, params string[] commands)
-    {
-        var start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Game.dll")) { WorkingDirectory = Play.NewFolder(), RedirectStandardInput = true, RedirectStandardOutput = true };
-        start.Environment[key] = value;
-        using var p = Process.Start(start);
-        p.StandardInput.Write(string.Join("\n", commands) + "\n");
-        p.StandardInput.Close();
-        return p.StandardOutput.ReadToEnd();
-    }
-
     [Fact]
     public void SpendingGemsCompletesAnAchievementWhoseRewardIsClaimedOnce()
     {
@@ -105,7 +94,7 @@ public class MetaTests
     [Fact]
     public void UnsupportedDeviceLanguageFallsBackToEnglish()
     {
-        string output = RunWith("GAME_LANGUAGE", "de", "press LoadScene map", "press TouchLevel 1");
+        string output = Play.RunWith(Play.NewFolder(), "GAME_LANGUAGE", "de", "press LoadScene map", "press TouchLevel 1");
 
         Assert.Contains("label PlayButton: Play", output);
         Assert.Contains("sound: on, music bgMenu muted", output);

@@ -10,18 +10,6 @@ public class OnlineTests
 
     static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
 
-    // Play.RunIn with the network unreachable (GAME_NETWORK=none)
-    static string Offline(string dir, params string[] commands)
-    {
-        var start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Game.dll")) { WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true };
-        foreach (var key in new[] { "GAME_PREFS", "GAME_DB", "GAME_LANGUAGE", "GAME_FB_ACCOUNT", "GAME_REMOTE_CONFIG" }) start.Environment.Remove(key);
-        start.Environment["GAME_NETWORK"] = "none";
-        using var p = Process.Start(start);
-        p.StandardInput.Write(string.Join("\n", commands) + "\n");
-        p.StandardInput.Close();
-        return p.StandardOutput.ReadToEnd();
-    }
-
     [Fact]
     public void ConnectShowsTheProfileUploadsANewUserAndMirrorsLaterSaves()
     {
@@ -37,7 +25,7 @@ public class OnlineTests
     [Fact]
     public void ConnectWithoutNetworkOrCancelledShowsTheError()
     {
-        string offline = Offline(Play.NewFolder(), "press OpenConnectToFBPopup");
+        string offline = Play.RunWith(Play.NewFolder(), "GAME_NETWORK", "none", "press OpenConnectToFBPopup");
         string dir = Play.NewFolder();
         File.WriteAllText(Path.Combine(dir, "facebook-account.json"), "{\"id\":\"42\",\"name\":\"Ada\",\"cancel\":true}");
         string cancelled = Play.RunIn(dir, connect);
@@ -80,7 +68,7 @@ public class OnlineTests
         Play.RunIn(first, Then(connect, playLevel1));
         File.Copy(Path.Combine(first, "database.json"), Path.Combine(second, "database.json"));
         string merged = Play.RunIn(second, connect);
-        string offline = Offline(first, playLevel1);
+        string offline = Play.RunWith(first, "GAME_NETWORK", "none", playLevel1);
 
         Assert.Contains("lives: 4 refill in", merged);
         Assert.Contains("gems: 60", merged);
@@ -95,7 +83,7 @@ public class OnlineTests
         string dir = Play.NewFolder(), offlineDir = Play.NewFolder();
         foreach (var d in new[] { dir, offlineDir }) File.WriteAllText(Path.Combine(d, "remote-config.json"), "{\"version_android\":\"2.0\"}");
         string output = Play.RunIn(dir, "press LoadScene map", "wait 1");
-        string offline = Offline(offlineDir, "press LoadScene map", "wait 1");
+        string offline = Play.RunWith(offlineDir, "GAME_NETWORK", "none", "press LoadScene map", "wait 1");
 
         Assert.Contains("> Advertisement.Initialize", output);
         Assert.Contains("> RemoteConfig fetch Success {version_android=2.0}", output);
@@ -120,7 +108,7 @@ public class OnlineTests
     {
         string[] claim = { "press LoadScene map", "press DailyRewards.ClaimDay Day1" };
         string output = Play.Run(claim);
-        string offline = Offline(Play.NewFolder(), claim);
+        string offline = Play.RunWith(Play.NewFolder(), "GAME_NETWORK", "none", claim);
 
         Assert.Contains("popup DailyRewardsClaim: (open) Day 1", output);
         Assert.Contains("popup Error: (open) No internet connection.", offline);

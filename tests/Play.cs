@@ -15,7 +15,10 @@ static class Play
     public static string Run(params string[] commands) { return RunIn(NewFolder(), commands); }
 
     // runs the program in dir (a second run in the same folder is a returning player); returns what it printed
-    public static string RunIn(string dir, params string[] commands)
+    public static string RunIn(string dir, params string[] commands) { return RunWith(dir, null, null, commands); }
+
+    // the same with one setting (an environment variable) given
+    public static string RunWith(string dir, string setting, string value, params string[] commands)
     {
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll"))
         {
@@ -26,6 +29,7 @@ static class Play
         };
         foreach (var key in new[] { "GAME_PREFS", "GAME_DB", "GAME_NETWORK", "GAME_LANGUAGE", "GAME_FB_ACCOUNT", "GAME_REMOTE_CONFIG" })
             start.Environment.Remove(key);
+        if (setting != null) start.Environment[setting] = value;
         using var p = Process.Start(start);
         var error = p.StandardError.ReadToEndAsync();
         p.StandardInput.Write(string.Join("\n", commands) + "\n");
