@@ -210,6 +210,11 @@ namespace Host
                             s.Add(("row " + row.Key.ToString("00"), (row.Key % 2 == 1 ? " " : "") + string.Join(" ", row.OrderBy(q => q.transform.localPosition.x).Select(q => Code(q.meshObject)))));
                 var c = Catapult.Instance;
                 if (c != null) s.Add(("shooter", Code(c.Ball) + " next " + Code(c.BallSecond) + (Catapult.booster ? " third " + Code(c.BallBooster) : "")));
+                if (Character.Instance != null) s.Add(("character", Character.Instance.type.ToString()));
+                var boss = Boss.Instance;
+                if (boss != null && boss.type != BossType.None)
+                    s.Add(("boss", boss.attackType + " meter " + IndicatorBoss.Instance.level + "/" + IndicatorBoss.Instance.maxLevel + ", " + boss.bossAnim.state.GetCurrent(0)?.name));
+                s.Add(("bugs", string.Join(" ", new[] { play.bug1, play.bug2, play.bug3 }.Select(b => b < 0 ? "-" : b.ToString()))));
             }
             var levels = Scripts().OfType<TimeLockLevel>().Where(l => l.gameObject.activeInHierarchy).ToList();
             foreach (var l in levels.Where(l => !l.transform.Find("Lock").gameObject.activeSelf))

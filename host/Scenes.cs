@@ -350,6 +350,8 @@ namespace Host
             var top = Obj("TopBorder", creator.Meshes, typeof(BoxCollider2D));
             top.transform.localPosition = new Vector3(0, 0.2f, 0);
             top.GetComponent<BoxCollider2D>().size = new Vector2(8, 0.5f);
+            // a ball that misses a rounded grid bounces back down to the pots
+            top.GetComponent<BoxCollider2D>().sharedMaterial = new PhysicsMaterial2D { bounciness = 1, friction = 0 };
             // side walls: their inner faces are the edges of the view
             var borders = Obj("Borders", null);
             foreach (var x in new[] { -4.685f, 4.685f })
@@ -411,6 +413,7 @@ namespace Host
                     bug.bugMover.transform.localPosition = new Vector3(k == 1 ? 6 : -6, 0, 0);
                     bug.transform.SetParent(bug.bugMover.transform, false);
                     bug.gameObject.AddComponent<CircleCollider2D>().radius = 0.4f;
+                    bug.gameObject.layer = LayerMask.NameToLayer("Bug");
                 }
             Wire(Obj("FBShareButton", Get<Popups_Base>().MenuComplete.gameObject, typeof(FBShareButton)), false);
         }

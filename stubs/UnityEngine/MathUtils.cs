@@ -109,7 +109,7 @@ namespace UnityEngine
     {
         // Default and UI are the engine's own layers; the game's start at 8.
         static readonly string[] layers = { "Default", null, null, null, null, "UI", null, null,
-            "Ball", "Card", "Block", "Booster", "SideBorder", "FallingBall", "ExplodedBall", "NewBall" };
+            "Ball", "Card", "Block", "Booster", "SideBorder", "FallingBall", "ExplodedBall", "NewBall", "Bug" };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
     }

@@ -101,13 +101,22 @@ namespace UnityEngine
             return Math.Min(ox, oy);
         }
 
+        static readonly int bug = LayerMask.NameToLayer("Bug"), newBall = LayerMask.NameToLayer("NewBall"), booster = LayerMask.NameToLayer("Booster");
+
+        // the project's collision matrix: a shot (a new ball or a booster) flies through the bugs
+        static bool Ignored(Collider2D a, Collider2D b)
+        {
+            int x = a.gameObject.layer, y = b.gameObject.layer;
+            return (x == bug || y == bug) && (x == newBall || y == newBall || x == booster || y == booster);
+        }
+
         static bool Moves(Collider2D c) { return c.body != null && c.body.bodyType != RigidbodyType2D.Static; }
 
         static bool Dynamic(Collider2D c) { return c.body != null && c.body.bodyType == RigidbodyType2D.Dynamic; }
 
         static void Touch(Collider2D a, Collider2D b, Dictionary<(Collider2D, Collider2D), bool> now)
         {
-            if (a == b || a.body != null && a.body == b.body) return;
+            if (a == b || a.body != null && a.body == b.body || Ignored(a, b)) return;
             bool trigger = a.isTrigger || b.isTrigger, da = Dynamic(a), db = Dynamic(b);
             if (trigger ? !Moves(a) && !Moves(b) : !da && !db) return;
             float d = Depth(a, b, out Vector2 n);
