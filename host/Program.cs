@@ -165,6 +165,9 @@ namespace Host
                 else if (kind == "drag") ((IDragHandler)h).OnDrag(e);
                 else ((IPointerUpHandler)h).OnPointerUp(e);
             }
+            // a button's drag listeners (the ball changer's) hear the finger move too
+            if (kind == "drag")
+                foreach (var t in Objects().SelectMany(g => g.GetComponents<EventTrigger>()).Where(t => t.isActiveAndEnabled)) t.OnDrag(e);
         }
 
         static string Code(MeshObject m)

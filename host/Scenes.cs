@@ -401,9 +401,10 @@ namespace Host
                 logos[i].GetComponent<BoosterLogo>().boosterType = BoosterType.Elixir1 + i;
                 logos[i].SetActive(false);
             }
-            // bugs wait beyond the side walls and fly over the space below the grid, where falling balls hit them
+            // bugs wait beyond the side walls and fly just above the pots, below the shots, where falling balls hit them
             var bugs = Obj("Bugs", null);
-            bugs.GetComponent<RectTransform>().sizeDelta = new Vector2(9, 2);
+            bugs.transform.position = new Vector3(0, -3.4f, 0);
+            bugs.GetComponent<RectTransform>().sizeDelta = new Vector2(9, 0.4f);
             var sets = new[] { play.bugs1, play.bugs2, play.bugs3 };
             for (int k = 0; k < 3; k++)
                 foreach (var bug in sets[k])
