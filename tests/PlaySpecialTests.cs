@@ -122,4 +122,25 @@ public class PlaySpecialTests
         Assert.Contains("status: GameOver", output);
         Assert.Contains("moves: 0", output);
     }
+
+    [Fact]
+    public void ABallLandingNextToASpikeBursts()
+    {
+        string output = Level(25, "touch 250 1000", "release 250 1000", "wait 4", "state");
+        Assert.Contains("moves: 33", output);
+        Assert.DoesNotContain("row 11:", output);
+        Assert.Contains("row 10: 5 Spike 1 2 2 3 3 4 4 Spike 5", output.Split("$ state")[1]);
+    }
+
+    [Fact]
+    public void FullMeterLoadsTheCatColourChangeAndTheRabbitFireBall()
+    {
+        string cat = Level(22, Shots(6));
+        Assert.Contains("popup Tutorial_catBooster(Clone): Tip | The Cat loaded a colour change for you: shoot it! | Play", cat);
+        Assert.Contains("shooter: ColorChange", cat);
+
+        string rabbit = Level(30, ",\"Lauched\":1,\"Tutorial_cloudBoss\":1", Shots(6));
+        Assert.Contains("popup Tutorial_rabbitBooster(Clone): Tip | The Rabbit loaded a fire ball for you: shoot it! | Play", rabbit);
+        Assert.Contains("shooter: Rabbit", rabbit);
+    }
 }
