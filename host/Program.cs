@@ -96,15 +96,8 @@ namespace Host
             }
         }
 
-        static IEnumerable<GameObject> Tree(Transform t)
-        {
-            yield return t.gameObject;
-            for (int i = 0; i < t.childCount; i++)
-                foreach (var g in Tree(t.GetChild(i))) yield return g;
-        }
-
         // the scene's objects, inactive ones too
-        static List<GameObject> Objects() { return Scenes.roots.Where(r => r != null).SelectMany(r => Tree(r.transform)).ToList(); }
+        static List<GameObject> Objects() { return Scenes.roots.Where(r => r != null).SelectMany(r => r.Tree()).ToList(); }
 
         static List<MonoBehaviour> Scripts()
         {
@@ -181,9 +174,10 @@ namespace Host
         static List<(string k, string v)> State()
         {
             var s = new List<(string, string)>();
+            var scripts = Scripts();
             var scene = SceneManager.GetActiveScene().name;
             s.Add(("scene", scene));
-            foreach (var p in Scripts().OfType<Popup>().Where(p => p.gameObject.activeInHierarchy))
+            foreach (var p in scripts.OfType<Popup>().Where(p => p.gameObject.activeInHierarchy))
             {
                 // the stars a popup shows, when it has any
                 var stars = new[] { "star1", "star2", "star3" }.Select(n => p.transform.Find(n)).Where(t => t != null).ToList();
@@ -219,7 +213,7 @@ namespace Host
                     s.Add(("boss", boss.attackType + " meter " + IndicatorBoss.Instance.level + "/" + IndicatorBoss.Instance.maxLevel + ", " + boss.bossAnim.state.GetCurrent(0)?.name));
                 s.Add(("bugs", string.Join(" ", new[] { play.bug1, play.bug2, play.bug3 }.Select(b => b < 0 ? "-" : b.ToString()))));
             }
-            var levels = Scripts().OfType<TimeLockLevel>().Where(l => l.gameObject.activeInHierarchy).ToList();
+            var levels = scripts.OfType<TimeLockLevel>().Where(l => l.gameObject.activeInHierarchy).ToList();
             foreach (var l in levels.Where(l => !l.transform.Find("Lock").gameObject.activeSelf))
                 s.Add(("map level " + l.Number, new[] { "Star1", "Star2", "Star3" }.Count(n => l.transform.Find(n).gameObject.activeSelf) + " stars" + (l.IsTimeLocked ? " time-locked" : "")));
             var locked = levels.Where(l => l.transform.Find("Lock").gameObject.activeSelf).Select(l => l.Number).ToList();
@@ -235,15 +229,15 @@ namespace Host
             var sound = SoundBase._Instance;
             if (sound != null)
                 s.Add(("sound", (sound.audioSource.volume > 0 ? "on" : "off") + ", music " + (sound.musicSource.isPlaying ? sound.musicSource.clip.name + (sound.musicSource.volume > 0 ? "" : " muted") : "stopped")));
-            foreach (var b in Scripts().OfType<AchievementMapButton>().Where(b => b.isActiveAndEnabled && b.alert.activeSelf))
+            foreach (var b in scripts.OfType<AchievementMapButton>().Where(b => b.isActiveAndEnabled && b.alert.activeSelf))
                 s.Add(("achievements to claim", b.counter.text));
-            foreach (var l in Scripts().OfType<LocalizationManager>().Where(l => l.isActiveAndEnabled))
+            foreach (var l in scripts.OfType<LocalizationManager>().Where(l => l.isActiveAndEnabled))
                 s.Add(("label " + l.name, l.label.text));
             foreach (var n in UTNotifications.Manager.Instance.scheduled)
                 s.Add(("notification " + (GameNotificationType)n.id, n.time.ToString("u") + " " + n.text));
-            foreach (var d in Scripts().OfType<DailyRewardMapButton>().Where(b => b.isActiveAndEnabled))
+            foreach (var d in scripts.OfType<DailyRewardMapButton>().Where(b => b.isActiveAndEnabled))
                 s.Add(("daily reward badge", d.alert.activeSelf ? "on" : "off"));
-            foreach (var d in Scripts().OfType<Popup_DailyRewards>().Where(p => p.gameObject.activeInHierarchy))
+            foreach (var d in scripts.OfType<Popup_DailyRewards>().Where(p => p.gameObject.activeInHierarchy))
                 s.Add(("daily rewards", string.Join(", ", d.buttons.Where(b => b.rewarded.activeSelf || b.missed.activeSelf || b.button.interactable)
                     .Select(b => b.day + (b.rewarded.activeSelf ? " claimed" : b.missed.activeSelf ? " missed" : " open")))));
             return s;

@@ -156,7 +156,6 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour m)
                 {
-                    m.StopAllCoroutines();
                     Disable(m);
                     if (m.awoken) Send(m, "OnDestroy");
                 }
@@ -175,10 +174,10 @@ namespace UnityEngine
             m.StopAllCoroutines();
         }
 
-        // copies a component's instance fields into its clone; references into the cloned tree point at the clone
+        // copies a component's (or a serializable object's) instance fields into its clone; references into the cloned tree point at the clone
         internal static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
-            for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Transform) && t != typeof(Component); t = t.BaseType)
+            for (var t = from.GetType(); t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Transform) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     f.SetValue(to, Map(f.GetValue(from), map));
             if (from is Behaviour b) ((Behaviour)to).on = b.on;
@@ -200,9 +199,7 @@ namespace UnityEngine
             if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !(v is string) && !(v is Delegate) && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 var o = map[v] = Activator.CreateInstance(type);
-                for (var t = type; t != typeof(object); t = t.BaseType)
-                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        f.SetValue(o, Map(f.GetValue(v), map));
+                CopyFields(v, o, map);
                 return o;
             }
             if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(List<>)) return v;
