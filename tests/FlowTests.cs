@@ -9,10 +9,8 @@ public class FlowTests
     // a folder whose PlayerPrefs file holds levels 1..won won with 2 stars, plus the given entries
     static string Saved(int won, string extra = "")
     {
-        string dir = Play.NewFolder();
         var levels = Enumerable.Range(1, won).Select(i => $"\"Score{i}\":1000,\"Level.{i:000}.StarsCount\":2");
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{" + string.Join(",", levels.Append("\"Lauched\":1,\"Lifes\":5,\"Gems\":50" + extra)) + "}");
-        return dir;
+        return Play.Saved(string.Join(",", levels.Append("\"Lauched\":1,\"Lifes\":5,\"Gems\":50" + extra)));
     }
 
     [Fact]

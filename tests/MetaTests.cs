@@ -8,8 +8,7 @@ public class MetaTests
     // a returning player's folder: PlayerPrefs.json with the given keys, and remote-config.json when given
     static string Folder(string prefs, string remoteConfig = null)
     {
-        string dir = Play.NewFolder();
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Lauched\":1,\"Lifes\":5," + prefs + "}");
+        string dir = Play.Saved("\"Lauched\":1,\"Lifes\":5," + prefs);
         if (remoteConfig != null) File.WriteAllText(Path.Combine(dir, "remote-config.json"), remoteConfig);
         return dir;
     }

@@ -12,6 +12,14 @@ static class Play
         return dir;
     }
 
+    // a new folder whose PlayerPrefs.json holds these saved keys (the members of a JSON object)
+    public static string Saved(string prefs)
+    {
+        string dir = NewFolder();
+        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{" + prefs + "}");
+        return dir;
+    }
+
     public static string Run(params string[] commands) { return RunIn(NewFolder(), commands); }
 
     // runs the program in dir (a second run in the same folder is a returning player); returns what it printed

@@ -7,9 +7,7 @@ public class PlayBoardTests
     // opens a level straight in the game scene through test mode
     static string Level(int level, params string[] commands)
     {
-        string dir = Play.NewFolder();
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"TestMode\":1,\"OpenLevel\":" + level + "}");
-        return Play.RunIn(dir, new[] { "press LoadScene game" }.Concat(commands).ToArray());
+        return Play.RunIn(Play.Saved("\"TestMode\":1,\"OpenLevel\":" + level), new[] { "press LoadScene game" }.Concat(commands).ToArray());
     }
 
     static string Shot(int x, int y) { return "touch " + x + " " + y + "\nrelease " + x + " " + y + "\nwait 3"; }
@@ -71,9 +69,7 @@ public class PlayBoardTests
         Assert.Contains("shooter: 3 next 2", output);
         Assert.Contains("shooter: 2 next 5", output);
 
-        string dir = Play.NewFolder();
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Lauched\":1,\"Lifes\":5,\"Elixir2\":1}");
-        output = Play.RunIn(dir, "press LoadScene map", "press TouchLevel 1", "press ToogleElixir2", "press Play", "wait 6", "press Play", "wait 3",
+        output = Play.RunIn(Play.Saved("\"Lauched\":1,\"Lifes\":5,\"Elixir2\":1"), "press LoadScene map", "press TouchLevel 1", "press ToogleElixir2", "press Play", "wait 6", "press Play", "wait 3",
             "press PointerDown", "press ChangeBallForBox boxBooster");
         Assert.Contains("shooter: 1 next 2 third 3", output);
         Assert.Contains("shooter: 3 next 2 third 1", output);

@@ -15,9 +15,7 @@ public class PlaySpecialTests
 
     static string Level(int n, string prefs, string[] commands)
     {
-        var dir = Play.NewFolder();
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"TestMode\":1,\"OpenLevel\":" + n + prefs + "}");
-        return Play.RunIn(dir, new[] { "press LoadScene game", "wait 6.5" }.Concat(commands).ToArray());
+        return Play.RunIn(Play.Saved("\"TestMode\":1,\"OpenLevel\":" + n + prefs), new[] { "press LoadScene game", "wait 6.5" }.Concat(commands).ToArray());
     }
 
     static int LastScore(string output) { return int.Parse(Regex.Matches(output, @"score: (\d+)").Last().Groups[1].Value); }

@@ -9,8 +9,7 @@ public class PlayWinLoseTests
 
     static string RunLevel(int level, string prefs, out string dir, params string[] commands)
     {
-        dir = Play.NewFolder();
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{" + prefs + "\"TestMode\":1,\"OpenLevel\":" + level + "}");
+        dir = Play.Saved(prefs + "\"TestMode\":1,\"OpenLevel\":" + level);
         return Play.RunIn(dir, new[] { "press LoadScene game", "wait 6" }.Concat(commands).ToArray());
     }
 
