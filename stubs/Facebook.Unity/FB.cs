@@ -58,7 +58,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            Later(() => {
+            Engine.NextFrame(() => {
                 IsInitialized = true;
                 if (PlayerPrefs.HasKey(sessionKey)) SetSession(PlayerPrefs.GetString(sessionKey).Split(','));
                 if (onInitComplete != null) onInitComplete();
@@ -70,7 +70,7 @@ namespace Facebook.Unity
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             List<string> asked = permissions == null ? new List<string>() : permissions.ToList();
-            Later(() => {
+            Engine.NextFrame(() => {
                 Result result;
                 if (Offline())
                     result = new Result(null) { Error = "Network unreachable" };
@@ -90,7 +90,7 @@ namespace Facebook.Unity
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
-            Later(() => {
+            Engine.NextFrame(() => {
                 Result result = Offline() || !IsLoggedIn ? new Result(null) { Error = Offline() ? "Network unreachable" : "An active access token must be used" } : Graph(query);
                 if (callback != null) callback(result);
             });
@@ -100,7 +100,7 @@ namespace Facebook.Unity
         {
             string ids = to == null ? string.Empty : string.Join(",", to);
             Engine.Record("FB.AppRequest \"" + message + "\" to " + ids);
-            Later(() => {
+            Engine.NextFrame(() => {
                 if (callback != null) callback(new Result(new Dictionary<string, object> { { "request", "1" }, { "to", ids } }));
             });
         }
@@ -108,7 +108,7 @@ namespace Facebook.Unity
         public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
         {
             Engine.Record("FB.FeedShare " + link);
-            Later(() => {
+            Engine.NextFrame(() => {
                 if (callback != null) callback(new Result(new Dictionary<string, object> { { "id", "1" } }));
             });
         }
@@ -169,14 +169,6 @@ namespace Facebook.Unity
             object value;
             dictionary.TryGetValue(key, out value);
             return value;
-        }
-
-        // Answers come on the next frame, as the SDK's do.
-        static void Later(Action action)
-        {
-            Action run = null;
-            run = () => { Engine.FrameUpdate -= run; action(); };
-            Engine.FrameUpdate += run;
         }
     }
 }

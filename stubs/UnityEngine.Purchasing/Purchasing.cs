@@ -72,7 +72,7 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            Store.Later(() => listener.OnInitialized(new Store { listener = listener, products = builder.products }, null));
+            Engine.NextFrame(() => listener.OnInitialized(new Store { listener = listener, products = builder.products }, null));
         }
     }
 
@@ -84,18 +84,10 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
-            Later(() => {
+            Engine.NextFrame(() => {
                 if (StandardPurchasingModule.answerPaidForTests) listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
                 else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             });
-        }
-
-        // The store answers on the next frame.
-        internal static void Later(Action action)
-        {
-            Action run = null;
-            run = () => { Engine.FrameUpdate -= run; action(); };
-            Engine.FrameUpdate += run;
         }
     }
 }

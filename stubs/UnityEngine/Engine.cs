@@ -26,6 +26,14 @@ namespace UnityEngine
 
         internal static void Record(string line) { Records.Add(line); }
 
+        // runs the action once, on the next frame (an outside service's answer)
+        internal static void NextFrame(Action action)
+        {
+            Action run = null;
+            run = () => { FrameUpdate -= run; action(); };
+            FrameUpdate += run;
+        }
+
         internal static IEnumerable<GameObject> LiveObjects { get { return objects.ToArray(); } }
 
         // host: an asset object (no messages, not in the scene)
