@@ -85,13 +85,18 @@ namespace Host
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
                     Step(1);
                     break;
+                case "pause":
+                case "resume":
+                    Engine.ApplicationPause(w[0] == "pause");
+                    Step(1);
+                    break;
                 case "wait":
                     Step((int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) * 60));
                     break;
                 case "state":
                     break;
                 default:
-                    Console.WriteLine("commands: press [Object.]<Handler> [arg], touch|drag|release <x> <y>, key Escape, wait <seconds>, state, quit");
+                    Console.WriteLine("commands: press [Object.]<Handler> [arg], touch|drag|release <x> <y>, key Escape, pause, resume, wait <seconds>, state, quit");
                     break;
             }
         }

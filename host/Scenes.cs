@@ -247,6 +247,8 @@ namespace Host
             {
                 var booster = Prefab(key);
                 booster.GetComponent<Booster>().newBall = true;
+                // a character's booster is never bought
+                booster.GetComponent<Booster>().spendBooster = !new[] { "Alice", "Rabbit", "Cat" }.Any(key.Contains);
                 Add(booster, typeof(Rigidbody2D));
                 booster.GetComponent<CircleCollider2D>().isTrigger = false;
                 booster.GetComponent<CircleCollider2D>().enabled = false;
@@ -338,7 +340,8 @@ namespace Host
             }
             foreach (var d in scripts.OfType<Popup_DailyRewards>())
                 for (int i = 0; i < d.buttons.Length; i++) d.buttons[i].gameObject._name = "Day" + (d.buttons[i].day = i + 1);
-            foreach (var r in roots.Skip(first).ToList()) r.SetActive(!r.GetComponent<Popup>());
+            // the project's script execution order starts Popups_Base first
+            foreach (var r in roots.Skip(first).OrderBy(r => !r.GetComponent<Popups_Base>()).ToList()) r.SetActive(!r.GetComponent<Popup>());
         }
 
         // what the game scene's scripts find by name, position or order
@@ -363,6 +366,8 @@ namespace Host
             }
             var mover = Get<Mover>();
             mover.boosterBorder.SetParent(borders.transform, false);
+            // at the top, where the mover puts it in the modes that scroll
+            mover.boosterBorder.localPosition = new Vector3(0, 8.2f, 0);
             mover.boosterBorder.GetComponent<BoxCollider2D>().size = new Vector2(8, 0.3f);
             mover.boosterBorder.GetComponent<BoxCollider2D>().isTrigger = true;
             // pots across the bottom of the view catch what falls
@@ -375,8 +380,8 @@ namespace Host
                     pot.GetComponent<BoxCollider2D>().size = new Vector2(2.46f, 0.4f);
                     pot.GetComponent<Pot>().score = 100;
                 }
-            // borders of a rounded level: below the grid and beyond the side walls
-            var sides = new[] { new Vector3(0, -1, 0), new Vector3(-4.685f, 2.25f, 0), new Vector3(4.685f, 2.25f, 0) };
+            // borders of a rounded level: below its lowest row (20, down to y -3.14) and beyond the side walls
+            var sides = new[] { new Vector3(0, -4, 0), new Vector3(-4.685f, 2.25f, 0), new Vector3(4.685f, 2.25f, 0) };
             for (int i = 0; i < 3; i++)
             {
                 creator.roundBorders[i].transform.position = sides[i];

@@ -112,11 +112,15 @@ public class Achievements : MonoBehaviour
         return all.Count(a => a.isComplete && !a.isClaimed);
     }
 
+    /// <summary>
+    /// Called by the sign-in merge, before FBConnect counts the database as connected, so it
+    /// writes to the database directly.
+    /// </summary>
     public void UpdateToDatabase()
     {
         foreach (Achievement a in all)
         {
-            Upload(a);
+            Upload(a, FirebaseManager.UpdateAchievement);
         }
     }
 
@@ -149,7 +153,7 @@ public class Achievements : MonoBehaviour
         SaveLocal(a);
         PlayerPrefs.SetString("Achievements_TimeStamp", timestamp);
         PlayerPrefsSave.Save();
-        Upload(a);
+        Upload(a, FBConnect.Instance.UpdateAchievement);
     }
 
     private void SaveLocal(Achievement a)
@@ -158,9 +162,9 @@ public class Achievements : MonoBehaviour
         PlayerPrefs.SetInt("Achievement." + a.type + ".Claimed", a.isClaimed ? 1 : 0);
     }
 
-    private void Upload(Achievement a)
+    private void Upload(Achievement a, Action<string, int, string> update)
     {
-        FBConnect.Instance.UpdateAchievement(a.type.ToString(), a.value, timestamp);
-        FBConnect.Instance.UpdateAchievement(a.type + "_Claimed", a.isClaimed ? 1 : 0, timestamp);
+        update(a.type.ToString(), a.value, timestamp);
+        update(a.type + "_Claimed", a.isClaimed ? 1 : 0, timestamp);
     }
 }

@@ -149,7 +149,7 @@ public class SoundBase : MonoBehaviour
 
     private HashSet<int> timeLock = new HashSet<int>();
 
-    public static void PlayOneShotTimeLock(AudioClip ac, float time = 0.05f)
+    public static void PlayOneShotTimeLock(AudioClip ac, float time)
     {
         // The lock is keyed per clip, so two callers with the same clip share one cooldown.
         int id = ac.GetHashCode();

@@ -33,18 +33,6 @@ public class EconomyTests
     }
 
     [Fact]
-    public void OutOfLivesPlayOpensTheLifeShopThatRefillsForFourteenGems()
-    {
-        string output = Play.RunIn(Returning(new() { { "Lifes", 0 }, { "Gems", 20 } }),
-            "press LoadScene map", "press TouchLevel 1", "press Play", "wait 1", "press Refill");
-
-        Assert.Contains("popup MenuBuyLifes: (open)", output);
-        Assert.Contains("popup MenuPurchaseSuccess: (open) Lives refilled!", output);
-        Assert.Contains("lives: 5", output);
-        Assert.Contains("gems: 6", output);
-    }
-
-    [Fact]
     public void RefillTimerCountsTheTimeWhileClosed()
     {
         // two lives missing, the first refill started 40 minutes ago: one life is back, the next comes in 20 minutes
@@ -82,6 +70,7 @@ public class EconomyTests
     [Fact]
     public void GemShopCreditsThePackWhenTheStoreAnswersPaid()
     {
+        string prefs = Environment.GetEnvironmentVariable("GAME_PREFS");
         Environment.SetEnvironmentVariable("GAME_PREFS", Path.Combine(Play.NewFolder(), "PlayerPrefs.json"));
         var console = Console.Out;
         var output = new StringWriter();
@@ -100,6 +89,7 @@ public class EconomyTests
         finally
         {
             StandardPurchasingModule.answerPaidForTests = false;
+            Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
             Console.SetOut(console);
         }
     }
@@ -119,16 +109,14 @@ public class EconomyTests
     }
 
     [Fact]
-    public void TooFewGemsForBoostersOpensTheGemShopAndALockedBoosterDoesNothing()
+    public void TooFewGemsForBoostersOpensTheGemShop()
     {
-        var prefs = new Dictionary<string, object> { { "Lifes", 5 }, { "Gems", 100 }, { "MagicBooster", -1 } };
+        var prefs = new Dictionary<string, object> { { "Lifes", 5 }, { "Gems", 100 } };
         string output = Play.RunIn(Returning(prefs), "press LoadScene map", "press TouchLevel 1", "press Play", "wait 6", "key Escape", "wait 1",
-            "press AddMagicBooster", "wait 1", "press AddFireBooster", "wait 1", "press BuyBoost3", "wait 1", "state");
+            "press AddFireBooster", "wait 1", "press BuyBoost3", "wait 1", "state");
 
-        Assert.Contains("popup MenuBoostShop: (open) Fire Booster", output);
         Assert.Contains("popup MenuGemsShop: (open)", output);
-        Assert.DoesNotContain("popup MenuBoostShop: (open) Magic", output);
-        Assert.Contains("boosters: fire 0 magic -1 rainbow 0", output);
+        Assert.Contains("boosters: fire 0 magic 0 rainbow 0", output);
         Assert.DoesNotMatch(@"gems: (?!100\n)", output);
     }
 

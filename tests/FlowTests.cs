@@ -69,20 +69,26 @@ public class FlowTests
         Assert.Contains("moves: 38", Play.RunIn(Saved(12, ",\"TestMode\":1,\"OpenLevel\":12,\"Level.012.FailedCount\":3"), "press LoadScene game"));
         Assert.Contains("moves: 42", Play.RunIn(Saved(12, ",\"TestMode\":1,\"OpenLevel\":12,\"Level.012.FailedCount\":6"), "press LoadScene game"));
         Assert.Contains("moves: 42", Play.RunIn(Saved(1, ",\"TestMode\":1,\"OpenLevel\":27,\"OpenLevelModification\":1"), "press LoadScene game"));
-        Assert.Contains("moves: 36", Play.RunIn(Saved(26), "press Play", "press TouchLevel 27", "press Play"));
+        Assert.Contains("moves: 36", Play.RunIn(Saved(26), "press Play", "press CloseMenu", "wait 1", "press TouchLevel 27", "press Play"));
     }
 
     [Fact]
     public void BackKeyLeavesTheLevelThenTheMapThenQuits()
     {
         string output = Play.RunIn(Saved(1), "press Play", "press TouchLevel 1", "wait 1", "key Escape", "wait 1", "press TouchLevel 2", "press Play",
-            "wait 8", "key Escape", "wait 1", "press Leave", "wait 1", "key Escape", "wait 1", "key Escape");
+            "wait 8", "key Escape", "wait 1", "key Escape", "wait 1", "key Escape", "wait 1", "press Leave", "wait 1", "key Escape", "wait 1", "key Escape");
+        string area = Play.RunIn(Saved(12, ",\"Level.013.TimeUnLocked\":1"), "press Play", "press TouchLevel 13", "key Escape", "wait 1");
 
         Assert.Contains("popup MenuPlay: Level 1", output);
-        Assert.Contains("popup MenuLeave: (open) Quit the level?", output);
+        string[] leave = output.Split('\n').Where(l => l.StartsWith("popup MenuLeave: ") || l.StartsWith("status: P")).ToArray();
+        Assert.Equal(new[] { "status: Playing", "popup MenuLeave: (open) Quit the level? | Quit", "status: Pause", "popup MenuLeave: Quit the level? | Quit", "status: Playing",
+            "popup MenuLeave: -", "popup MenuLeave: (open) Quit the level? | Quit", "status: Pause" }, leave);
         string[] scenes = output.Split('\n').Where(l => l.StartsWith("scene: ")).ToArray();
         Assert.Equal(new[] { "scene: menu", "scene: map", "scene: game", "scene: map", "scene: menu" }, scenes);
         Assert.EndsWith("> Quit", output.Trim());
+        Assert.Contains("popup AreaUnlocked: -", area);
+        Assert.DoesNotContain("MenuPlay", area);
+        Assert.DoesNotContain("scene: menu", area.Substring(area.IndexOf("scene: map")));
     }
 
     [Fact]

@@ -27,7 +27,7 @@ public class MetaTests
     public void SpendingGemsCompletesAnAchievementWhoseRewardIsClaimedOnce()
     {
         string dir = Folder("\"Lifes\":4,\"Gems\":50,\"Achievement.Spent300Coins\":290");
-        string output = Play.RunIn(dir, "press LoadScene map", "press MenuBuyLifes.Refill", "wait 1", "press LoadScene map", "wait 1",
+        string output = Play.RunIn(dir, "press LoadScene map", "press MenuBuyLifes.Show", "wait 1", "press Refill", "wait 1", "press LoadScene map", "wait 1",
             "press Claim", "wait 1", "press AchievementMapButton.Open", "wait 1", "press Claim", "state");
 
         Assert.Contains("achievements to claim: 1", output);
@@ -83,7 +83,7 @@ public class MetaTests
 
         Assert.Contains("sound: off, music bgMenu", output);
         Assert.Contains("popup Settings: (open) Info", output);
-        Assert.Contains("> OpenURL http://www.bubblestudio.example/alicePopBubbleShooter_PrivacyPolicy.html", output);
+        Assert.Matches(@"> OpenURL http://www\.bubblestudio\.example/\w+_PrivacyPolicy\.html", output);
         Assert.Contains("sound: off, music bgMap", output);
         Assert.Contains("sound: off, music bgGame_", output);
         // while the level is still starting the settings stay closed

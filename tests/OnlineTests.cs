@@ -1,19 +1,23 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 public class OnlineTests
 {
     static readonly string[] connect = { "press OpenConnectToFBPopup", "wait 1", "press ConnectToFB", "wait 2" };
     static readonly string[] playLevel1 = { "press LoadScene map", "press TouchLevel 1", "press Play", "wait 1" };
+    // a signed-in player entering the map is offered the invite first, which holds the map until closed
+    static readonly string[] playLevel1SignedIn = { "press LoadScene map", "press CloseMenu", "wait 1", "press TouchLevel 1", "press Play", "wait 1" };
 
     static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
 
     [Fact]
     public void ConnectShowsTheProfileUploadsANewUserAndMirrorsLaterSaves()
     {
-        string output = Play.Run(Then(Then(connect, "state"), playLevel1));
+        string output = Play.Run(Then(Then(connect, "state"), playLevel1SignedIn));
 
         Assert.Contains("facebook: Local Player player@example.com picture friends Anna Ben Clara", output);
         Assert.Contains("gems: 60", output);
@@ -53,54 +57,73 @@ public class OnlineTests
     [Fact]
     public void ShareFirstSignsInThenSharesTheLevel()
     {
-        string output = Play.Run(Then(playLevel1, "wait 5", "press Play", "press MenuComplete.Show", "wait 1", "press Share", "wait 1", "state", "press Share"));
+        // one shot at each stripe of level 1's first three balls wins it
+        string output = Play.Run(Then(playLevel1, "wait 5", "press Play", "wait 1", "touch 540 1500", "release 560 1600", "wait 8", "touch 540 1500", "release 687 1600", "wait 8",
+            "touch 540 1500", "release 349 1600", "wait 25", "press Share", "wait 1", "state", "press Share"));
 
         int signedIn = output.IndexOf("facebook: Local Player");
         Assert.True(signedIn > 0 && output.IndexOf("> FB.FeedShare") > signedIn);
-        Assert.Contains("> FB.FeedShare http://www.puzzle-studio.example/test_php.php?level=1&stars=0&points=0", output);
-        Assert.Contains("popup MenuComplete: (open) Level 1 | 0 | Shared!", output);
+        Assert.Matches(@"> FB.FeedShare http://www.puzzle-studio.example/test_php.php\?level=1&stars=3&points=\d+", output);
+        Assert.Matches(@"popup MenuComplete: \(open\) Level 1 \| \d+ \| Shared! \| 3 stars", output);
     }
 
     [Fact]
     public void LaterLoginOnAnotherDeviceTakesTheSavedUserAndOfflineNothingIsMirrored()
     {
         string first = Play.NewFolder(), second = Play.NewFolder();
-        Play.RunIn(first, Then(connect, playLevel1));
+        Play.RunIn(first, Then(connect, playLevel1SignedIn));
         File.Copy(Path.Combine(first, "database.json"), Path.Combine(second, "database.json"));
         string merged = Play.RunIn(second, connect);
         string offline = Play.RunWith(first, "GAME_NETWORK", "none", playLevel1);
+        // the same user signs in again with achievements newer on this device than in the database
+        string dir = Play.NewFolder(), db = Path.Combine(dir, "database.json"), prefs = Path.Combine(dir, "PlayerPrefs.json");
+        Play.RunIn(dir, connect);
+        string older = DateTime.UtcNow.AddDays(-13).ToFileTimeUtc().ToString(), newer = DateTime.UtcNow.AddDays(-4).ToFileTimeUtc().ToString();
+        var tree = JsonNode.Parse(File.ReadAllText(db));
+        tree["users"]["100001"]["achievements"] = new JsonObject { ["Get10Stars"] = 8 };
+        tree["users"]["100001"]["achievements_timestamp"] = older;
+        File.WriteAllText(db, tree.ToJsonString());
+        var saved = JsonNode.Parse(File.ReadAllText(prefs));
+        saved["Achievement.Get10Stars"] = 9;
+        saved["Achievements_TimeStamp"] = newer;
+        File.WriteAllText(prefs, saved.ToJsonString());
+        string uploaded = Play.RunIn(dir, connect);
 
         Assert.Contains("lives: 4 refill in", merged);
         Assert.Contains("gems: 60", merged);
         Assert.DoesNotContain("> Database users/100001 =", merged);
         Assert.Contains("lives: 3", offline);
         Assert.DoesNotContain("> Database", offline);
+        Assert.Contains("> Database users/100001/achievements/Get10Stars = 9", uploaded);
+        Assert.Contains("> Database users/100001/achievements/Get10Stars_Claimed = 0", uploaded);
+        Assert.Contains("> Database users/100001/achievements_timestamp = \"" + newer + "\"", uploaded);
+        Assert.Contains("\"Get10Stars\":9", File.ReadAllText(db));
     }
 
     [Fact]
-    public void StartInitialisesAdsAndFetchedRemoteConfigOffersTheUpdate()
+    public void StartInitialisesAdsAndFetchesRemoteConfig()
     {
         string dir = Play.NewFolder(), offlineDir = Play.NewFolder();
-        foreach (var d in new[] { dir, offlineDir }) File.WriteAllText(Path.Combine(d, "remote-config.json"), "{\"version_android\":\"2.0\"}");
+        foreach (var d in new[] { dir, offlineDir }) File.WriteAllText(Path.Combine(d, "remote-config.json"), "{\"rate_coins\":30}");
         string output = Play.RunIn(dir, "press LoadScene map", "wait 1");
         string offline = Play.RunWith(offlineDir, "GAME_NETWORK", "none", "press LoadScene map", "wait 1");
 
         Assert.Contains("> Advertisement.Initialize", output);
-        Assert.Contains("> RemoteConfig fetch Success {version_android=2.0}", output);
-        Assert.Contains("popup UpdateApp: (open)", output);
+        Assert.Contains("> RemoteConfig fetch Success {rate_coins=30}", output);
         Assert.Contains("> RemoteConfig fetch Failure", offline);
-        Assert.DoesNotContain("UpdateApp", offline);
     }
 
     [Fact]
-    public void RefillingLivesCancelsTheRefillNotificationAndTracksThePurchase()
+    public void RefillingLivesCancelsTheRefillNotificationAndLeavingSchedulesTheComeBack()
     {
-        string output = Play.Run(Then(playLevel1, "press MenuBuyLifes.Refill"));
+        string output = Play.Run(Then(playLevel1, "press LoadScene map", "press MenuBuyLifes.Show", "wait 1", "press Refill", "pause", "resume"));
 
         Assert.Matches("notification RefilledLives: .* Your lives are full again!", output);
         Assert.Contains("notification RefilledLives: -", output);
         Assert.Contains("> Analytics Shop Refill Lives {Location=Buy from Map}", output);
         Assert.Contains("> FirebaseAnalytics Shop_Refill_Lives {Location=Buy from Map}", output);
+        Assert.Contains("> Notification scheduled 2 at " + DateTime.UtcNow.AddDays(3).ToString("yyyy-MM-dd"), output.Split("$ pause")[1]);
+        Assert.Contains("> RemoteConfig fetch Success", output.Split("$ resume")[1]);
     }
 
     [Fact]

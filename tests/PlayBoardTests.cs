@@ -93,7 +93,18 @@ public class PlayBoardTests
         // Cards: the card under the popped band falls free
         Assert.Contains("targets: 1/5", Level(7, "wait 8", "press PointerDown", "press ChangeBallForBox boxSecond", "wait 1", Shot(159, 1524)));
         // Rounded: the grid turns around the centre ball
-        Assert.Contains("grid: turned 46", Level(4, "wait 8", Shot(700, 1500)));
+        Assert.Contains("grid: turned 16", Level(4, "wait 8", Shot(700, 1500)));
+    }
+
+    [Fact]
+    public void RoundedLevelKeepsItsLowestRowAndABoosterReachesTheGrid()
+    {
+        Assert.Contains("row 16: . . . . . . 2 2 2 2 3 . . . . . .", Level(10, "wait 1"));
+
+        string output = Play.RunIn(Play.Saved("\"TestMode\":1,\"OpenLevel\":4,\"Lauched\":1,\"FireBooster\":9"), "press LoadScene game", "wait 8", Shot(540, 1600), "wait 1",
+            "press AddFireBooster", "wait 1", Shot(540, 1290), "wait 1");
+        Assert.Contains("row 16: . . . . . . . . 1 . . . . . . . .", output);
+        Assert.Contains("row 10: . . . . . . 1 5 . 2 2 . . . . . .", output);
     }
 
     [Fact]

@@ -67,7 +67,7 @@ public class PlaySpecialTests
     [Fact]
     public void FreezeRoseAndTeleport()
     {
-        Assert.Contains("3+freeze", Level(10, Shots(2)));
+        Assert.Contains("3+freeze", Level(10, Shots(4)));
 
         string rose = Level(18, Shots(4));
         Assert.Contains("row 10: . . . . . Rose . . . . .", rose);
@@ -137,8 +137,12 @@ public class PlaySpecialTests
         Assert.Contains("popup Tutorial_catBooster(Clone): Tip | The Cat loaded a colour change for you: shoot it! | Play", cat);
         Assert.Contains("shooter: ColorChange", cat);
 
-        string rabbit = Level(30, ",\"Lauched\":1,\"Tutorial_cloudBoss\":1", Shots(6));
+        string rabbit = Level(30, ",\"Lauched\":1,\"Tutorial_cloudBoss\":1,\"FireBooster\":3", Shots(6).Concat(new[] { "press Play", "wait 1" }).Concat(Shot).ToArray());
         Assert.Contains("popup Tutorial_rabbitBooster(Clone): Tip | The Rabbit loaded a fire ball for you: shoot it! | Play", rabbit);
         Assert.Contains("shooter: Rabbit", rabbit);
+        // the Rabbit's ball is free: the bought Fire stock stays
+        Assert.Contains("shooter: . next", rabbit.Split("$ press Play")[1]);
+        Assert.Contains("boosters: fire 3", rabbit);
+        Assert.DoesNotContain("fire 2", rabbit);
     }
 }

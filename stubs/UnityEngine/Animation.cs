@@ -54,6 +54,8 @@ namespace UnityEngine
         {
             state = name;
             clock = 0;
+            // a trigger set in the frame the object is switched on replaces the state played on activation
+            shown = isActiveAndEnabled;
         }
 
         void Run()

@@ -92,10 +92,11 @@ namespace UnityEngine
             catch (Exception x) { Console.Error.WriteLine(x); }
         }
 
+        // a script switched on while the message goes round gets it from the next frame on
         static void Each(string message)
         {
-            foreach (var m in behaviours.ToList())
-                if (m.started && m.isActiveAndEnabled) Send(m, message);
+            foreach (var m in behaviours.Where(m => m.started && m.isActiveAndEnabled).ToList())
+                if (m.isActiveAndEnabled) Send(m, message);
         }
 
         static void Tick(int phase)

@@ -101,13 +101,14 @@ namespace UnityEngine
             return Math.Min(ox, oy);
         }
 
-        static readonly int bug = LayerMask.NameToLayer("Bug"), newBall = LayerMask.NameToLayer("NewBall"), booster = LayerMask.NameToLayer("Booster");
+        static readonly int[] shots = { LayerMask.NameToLayer("NewBall"), LayerMask.NameToLayer("Booster") },
+            passed = { LayerMask.NameToLayer("Bug"), LayerMask.NameToLayer("FallingBall"), LayerMask.NameToLayer("ExplodedBall") };
 
-        // the project's collision matrix: a shot (a new ball or a booster) flies through the bugs
+        // the project's collision matrix: a shot (a new ball or a booster) flies through the bugs and the falling and exploded balls
         static bool Ignored(Collider2D a, Collider2D b)
         {
             int x = a.gameObject.layer, y = b.gameObject.layer;
-            return (x == bug || y == bug) && (x == newBall || y == newBall || x == booster || y == booster);
+            return shots.Contains(x) && passed.Contains(y) || shots.Contains(y) && passed.Contains(x);
         }
 
         static bool Moves(Collider2D c) { return c.body != null && c.body.bodyType != RigidbodyType2D.Static; }
