@@ -37,7 +37,8 @@ public class AchievementsCell : MonoBehaviour
         {
             SoundBase.PlayOneShot(SoundBase.Instance.ok3);
             Achievements.Instance.ClaimAchievement(achievement);
-            complete.SetActive(false);
+            complete.SetActive(true);
+            animator.enabled = false;
             txt_progress.text = achievement.progressString;
             (Popups_Base.Instance.ClaimReward as Popup_RewardsClaim).ShowGoldsSmall(achievement.coinsReward);
             Achievements.Instance.UpdateMapButton();

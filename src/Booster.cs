@@ -10,7 +10,7 @@ public class Booster : Ball
     
     /// <summary>
     /// Parks the booster in the empty first-row cell nearest to it. If the row has no empty cell,
-    /// null goes to PullToMesh, which then only ends the move.
+    /// null goes to PullToMesh, which then only ends the move, and the booster explodes.
     /// </summary>
     public void StopBoosterOnTopBorder() {
         MeshPoint meshToFind = null;
@@ -27,5 +27,9 @@ public class Booster : Ball
         circleCollider.isTrigger = true;
         this.enabled = true;
         PullToMesh (meshToFind);
+        if (meshToFind == null) {
+            newBall = false;
+            Explode ();
+        }
     }
 }

@@ -31,7 +31,8 @@ public class Booster_Fire : Booster
         MeshObject hittedObj = null;
         float minim = Mathf.Infinity;
         // A short cast along the velocity finds what lies just ahead, and the nearest hit is the
-        // one taken.
+        // one taken. The reused buffer is cleared first so hits of an earlier cast are not taken.
+        System.Array.Clear(hits, 0, hits.Length);
         Physics2D.CircleCastNonAlloc (transform.position, 0.05f, rigibody.velocity, hits, 0.15f, layerMaskBCB);
         if (hits == null) {
             return;

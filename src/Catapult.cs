@@ -456,10 +456,11 @@ public class Catapult : MonoBehaviour {
 		if(BallSecond != null) {
 			if(booster) {			
 				BallBooster = BallSecond;
+				BallSecond = null;
 				BallBooster.transform.SetParent(boxBooster.transform, true);
 				// When the booster slot is on, the second ball moves back instead of being
-				// destroyed. It is copied rather than moved, so BallSecond is taken over below
-				// only if the launcher holds a ball.
+				// destroyed. The second slot is then taken over below only if the launcher
+				// holds a ball.
 				BounceBallBackToBox(BallBooster, boxBooster);
 			}
 			else {
@@ -580,7 +581,7 @@ public class Catapult : MonoBehaviour {
 		
 	
 		// Stops any running tween on the ball first so two paths do not fight.
-		_ball.DOKill();
+		_ball.transform.DOKill();
 		_ball.transform.DOLocalPath(path, 0.5f, PathType.Linear).SetEase(Ease.OutQuad);
 		if(box == boxCatapult.gameObject) {
 			// The launcher dip and the impact sound start at 0.365 s, as the 0.5 s ease-out path
@@ -606,7 +607,7 @@ public class Catapult : MonoBehaviour {
 		}
 		
 	
-		_ball.DOKill();
+		_ball.transform.DOKill();
 		_ball.transform.DOLocalPath(path, 0.5f, PathType.Linear).SetEase(Ease.OutQuad);
 	}
 	

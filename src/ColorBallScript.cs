@@ -95,8 +95,9 @@ public class ColorBallScript : MonoBehaviour
         }
 
         /// <summary>
-        /// Returns, with 50% chance each, one of two indices chosen by this scan; with all counts
-        /// zero both stay 0, giving blue.
+        /// Returns, with 50% chance each, the colour with the most bubbles or the one with the
+        /// second most (the first again when no other colour is present); with all counts zero
+        /// both stay 0, giving blue.
         /// </summary>
         public BallType GetRandomMax()
         {
@@ -106,18 +107,18 @@ public class ColorBallScript : MonoBehaviour
             int second = 0;
             for (int i = 0; i < 5; i++)
             {
-                // first and second hold indices but are compared with counts, so the result
-                // depends on index values too.
-                if (colors[i] > first)
+                // first and second hold indices, compared by their counts.
+                if (colors[i] > colors[first])
                 {
-                    if (first > second)
-                        second = i;
+                    second = first;
 
                     first = i;
                 }
-                else if (colors[i] > second)
+                else if (colors[i] > colors[second] || second == first)
                     second = i;
             }
+            if (colors[second] == 0)
+                second = first;
 
             if (alternate == 0)
                 return (BallType)(first + 1);

@@ -400,8 +400,8 @@ public void LoadMap(int[] pMap)
                             if (row % 2 != 0)
                                 offset = 1;
                             // Throws if the partner cell is off the grid.
-                            MeshPoint _1 = GetSquare(row, (j + 1)).GetComponent<MeshPoint>();
-                            MeshPoint _2 = GetSquare(row + 1, (j + offset)).GetComponent<MeshPoint>();
+                            MeshPoint _1 = GetSquare(row, (j + positionOffset / 2 + 1)).GetComponent<MeshPoint>();
+                            MeshPoint _2 = GetSquare(row + 1, (j + positionOffset / 2 + offset)).GetComponent<MeshPoint>();
 
                             _1.AddObject(cBig.GetComponent<Card_Big>());
                             _2.AddObject(cBig.GetComponent<Card_Big>());
@@ -461,8 +461,8 @@ public void LoadMap(int[] pMap)
                             int offset = 0;
                             if (row % 2 != 0)
                                 offset = 1;
-                            MeshPoint _1 = GetSquare(row + 1, (j - 1 + offset)).GetComponent<MeshPoint>();
-                            MeshPoint _2 = GetSquare(row + 1, (j + offset)).GetComponent<MeshPoint>();
+                            MeshPoint _1 = GetSquare(row + 1, (j + positionOffset / 2 - 1 + offset)).GetComponent<MeshPoint>();
+                            MeshPoint _2 = GetSquare(row + 1, (j + positionOffset / 2 + offset)).GetComponent<MeshPoint>();
 
                             _1.AddObject(cBig.GetComponent<Card_Big>());
                             _2.AddObject(cBig.GetComponent<Card_Big>());

@@ -159,6 +159,13 @@ public class FBConnect : MonoBehaviour {
             permissions.Add("user_friends");
             FB.LogInWithReadPermissions(permissions, HandleResult);
         }
+        else
+        {
+            // No login can start before the SDK is ready, so the caller hears of a failure.
+            if (callbackFct != null)
+                callbackFct(false);
+            callbackFct = null;
+        }
     }
     protected void HandleResult(IResult result)
     {

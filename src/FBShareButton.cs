@@ -68,8 +68,8 @@ public class FBShareButton : MonoBehaviour
     }
     private void ShareCallback(Facebook.Unity.IShareResult result)
     {
-        // Any result that is not cancelled marks the button shared.
-        if (!result.Cancelled)
+        // A result that is neither cancelled nor failed marks the button shared.
+        if (!result.Cancelled && string.IsNullOrEmpty(result.Error))
         {
             shared = true;
             txt_share.text = LocalizationManager.GetValueForKey("Connect.Success");

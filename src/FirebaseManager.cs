@@ -369,7 +369,8 @@ public class FirebaseManager : MonoBehaviour
 		}
 
 		// Level rows are read from the snapshot as a JSON array, so a row's position is its level
-		// key; null gaps still advance the index so later levels keep their numbers.
+		// key; null gaps still advance the index so later levels keep their numbers. Sparse keys
+		// come as an object instead, and are laid out the same way.
 		if (data.ContainsKey(s_levels))
 		{
             // Rows are parsed only when the two level timestamps differ; when they match,
@@ -378,6 +379,17 @@ public class FirebaseManager : MonoBehaviour
             if (StringToDateTime.ToDateTime(databaseUser.levels_timestamp) != StringToDateTime.ToDateTime(InitScript.user.levels_timestamp))
 			{
 				var levels = data[s_levels] as List<object>;
+				var levelsByKey = data[s_levels] as Dictionary<string, object>;
+				if (levelsByKey != null)
+				{
+					levels = new List<object>();
+					foreach (var pair in levelsByKey)
+					{
+						int key = Int32.Parse(pair.Key);
+						while (levels.Count <= key) levels.Add(null);
+						levels[key] = pair.Value;
+					}
+				}
 				int index = 0;
 				foreach (var item in levels)
 				{

@@ -134,8 +134,8 @@ public class Indicator : MonoBehaviour
 		float scale = 0.8f + 0.07f * level;
 		float duration = 1 - 0.15f * level;
 
-		// Each call starts another endless yoyo tween on the same transform without killing the
-		// previous one.
+		// The previous endless yoyo tween is killed before the next one starts.
+		transform.DOKill();
 		transform.DOScale(new Vector3(scale, scale, 1), duration).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
 	}
 
@@ -172,6 +172,7 @@ public class Indicator : MonoBehaviour
 
 		anim.Play("indicator_hide");
 		isActive = false;
+		transform.DOKill();
 
 		var maxEmission = max.emission;
 		maxEmission.enabled = false;

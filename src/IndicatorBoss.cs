@@ -81,10 +81,12 @@ public class IndicatorBoss : MonoBehaviour
 			Invoke("HideIndicator", 1f);
 		}
 
-		// At maxLevel 10 the duration becomes -0.5, so the scale formula suits only low levels.
+		// The pulse speeds up with level down to 0.1 s, the combo meter's fastest, so a maxLevel
+		// of 7 or more still pulses. The previous endless tween is killed first.
 		float scale = 0.8f + 0.07f * level;
-		float duration = 1 - 0.15f * level;
+		float duration = Mathf.Clamp(1 - 0.15f * level, 0.1f, 1f);
 
+		transform.DOKill();
 		transform.DOScale(new Vector3(scale, scale, 1), duration)
 			.SetEase(Ease.Linear)
 			.SetLoops(-1, LoopType.Yoyo);
@@ -101,6 +103,7 @@ public class IndicatorBoss : MonoBehaviour
 		value = 0;
 		level = 0;
 		isActive = false;
+		transform.DOKill();
 
 		var maxEmission = max.emission;
 		maxEmission.enabled = false;

@@ -69,8 +69,10 @@ public class InviteFriendsCell : MonoBehaviour {
         WWW www = new WWW(friend.pictureURL);
         yield return www;
 
-        // A failed download still produces a texture here, and no error check is made.
-        Texture2D newPhoto = www.texture;
-        picture.sprite = Sprite.Create(newPhoto, new Rect(0f, 0f, newPhoto.width, newPhoto.height), new Vector2(0.5f, 0.5f));
+        // A failed download keeps the placeholder.
+        if (string.IsNullOrEmpty(www.error)) {
+            Texture2D newPhoto = www.texture;
+            picture.sprite = Sprite.Create(newPhoto, new Rect(0f, 0f, newPhoto.width, newPhoto.height), new Vector2(0.5f, 0.5f));
+        }
     }
 }

@@ -171,7 +171,9 @@ public class LevelData
 
 	public static void ProcessGameDataFromString(string mapText)
 	{
-		// Fields absent from the file keep their previous values, since nothing is reset here.
+		// Fields absent from the file keep their previous values; only the map is cleared, so a
+		// shorter map leaves no rows of the level loaded before it.
+		Array.Clear(map, 0, map.Length);
 		var lines = mapText.Split(s_n, StringSplitOptions.RemoveEmptyEntries);
 		int currentMapLine = 0;
 

@@ -73,10 +73,9 @@ public class LockLevelRounded : MonoBehaviour
 			step += Time.deltaTime * rate;
 
 			// 3d Trigonometry! to allow smooth in/out 
-			smoothStep = Mathf.Lerp(0, 1, Mathf.Sin(step * Mathf.PI * 0.5f));
+			smoothStep = Mathf.Lerp(0, 1, Mathf.Sin(Mathf.Clamp(step, 0f, 1f) * Mathf.PI * 0.5f));
 			// Only the increment since the last frame is applied, so the sine ease adds up to
-			// exactly rotateAmount once step reaches 1. The last frame may overshoot, because step
-			// is not clamped.
+			// exactly rotateAmount once step reaches 1; step is clamped there for the last frame.
 			transform.RotateAround(anchorPosition, Vector3.forward, rotateAmount * (smoothStep - lastStep));
 			lastStep = smoothStep;
 			yield return waitYield;

@@ -206,13 +206,12 @@ public class MeshObject : MonoBehaviour
                     // above that line stay as they are.
                     if (obj.transform.position.y <= Mover.Instance.meshMaxPosY + 0.5f)
                     {
-                        // A frozen chained piece keeps its chain; the freeze is handled first by
-                        // the block below.
-                        if (obj.hasFreeze)
+                        // A frozen chained piece keeps its chain while the block below breaks
+                        // its freeze.
+                        if (!obj.hasFreeze)
                         {
-                            continue;
+                            obj.RemoveChain();
                         }
-                        obj.RemoveChain();
                     }
                 }
 

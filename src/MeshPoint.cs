@@ -121,6 +121,12 @@ public class MeshPoint : MonoBehaviour
             {
                 continue;
             }
+            // A big card whose mesh was cleared from another of its cells is already on its way
+            // out, as in the walk below.
+            if (obj.mesh == null)
+            {
+                continue;
+            }
             if (obj.checkedFallList)
             {
                 continue;

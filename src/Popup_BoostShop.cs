@@ -78,7 +78,9 @@ public class Popup_BoostShop : Popup
                 }
                 break;
         }
-        // The description gets its font check after the switch, whatever the booster type.
+        // The title and description get their font check after the switch, whatever the booster
+        // type.
+        LocalizationManager.ChangeFontIfNeeded(ref title);
         LocalizationManager.ChangeFontIfNeeded(ref description);
     }
 

@@ -20,7 +20,8 @@ public class Popup_ConnectToFB : Popup
         {
             EventsTracker.Instance.TrackConnectToFB();
             InitScript.UpdateState();
-            Hide();
+            // The base Hide keeps AfterSuccessPopup, which is cleared below once shown.
+            base.Hide();
             if (AfterSuccessPopup != null)
             {
                 AfterSuccessPopup.Show(false);

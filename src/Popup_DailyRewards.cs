@@ -104,11 +104,12 @@ public class Popup_DailyRewards : Popup {
             case 14: InitScript.user.AddLife(1, true); claim.Show(life, 1, button.day); break;
 
             case 15:
-                // This case has no fallback. If Elixir1 is still locked, nothing is granted or
-                // shown, yet the day is still recorded as claimed.
                 if (InitScript.user.elixir1.count >= 0) {
                 InitScript.user.AddBoosters(BoosterType.Elixir1, 1);
                 claim.Show(elixir1, 1, button.day);
+            } else {
+                InitScript.user.AddBoosters(BoosterType.RainbowBooster, 1);
+                claim.Show(rainbowBooster, 1, button.day);
             }
             break;
 

@@ -95,6 +95,10 @@ public class Popup_InviteFriends : Popup {
                 } else if (friend == null) {
                     cell.transform.localPosition = new Vector3(189.25f, 5000f, 0f);
                 }
+            } else {
+                // Rows past either end of the list are hidden and let go of their old friend.
+                cell.transform.localPosition = new Vector3(189.25f, 5000f, 0f);
+                cell.friend = null;
             }
         }
     }
@@ -158,8 +162,9 @@ public class Popup_InviteFriends : Popup {
 
         FB.AppRequest("Come play this game!", ids.AsEnumerable(), null, null, null, string.Empty, string.Empty,
             (IAppRequestResult result) => {
-                // Only a request that was not cancelled counts as invited and closes the popup.
-                if (!result.Cancelled) {
+                // Only a request that was neither cancelled nor failed counts as invited and closes
+                // the popup.
+                if (!result.Cancelled && string.IsNullOrEmpty(result.Error)) {
                     InitScript.user.SetInvitedFriends();
                     Hide();
                 }

@@ -43,8 +43,6 @@ public class Popup_MenuGameOver : Popup {
 
         SoundBase.PlayOneShot(SoundBase.Instance.ok3);
 
-        GamePlay.Instance.GameStatus = GameStatus.Playing;
-
         // With no lives left, the lives shop opens instead of a retry.
         if (InitScript.user.lives.count > 0) {
 
@@ -57,6 +55,8 @@ public class Popup_MenuGameOver : Popup {
                     return;
                 }
             }
+
+            GamePlay.Instance.GameStatus = GameStatus.Playing;
 
             Hide();
 

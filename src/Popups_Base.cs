@@ -75,6 +75,7 @@ public class Popups_Base : MonoBehaviour
         // backdrop.
         Popup.isFocused = true;
         Invoker.Instance.CancelInvokeDelayed(Instance.HideShadow);
+        Invoker.Instance.CancelInvokeDelayed(HideBlurDelay);
         // A pending deactivation is run at once so the inactive check below sees the real state
         // and restarts the fade.
         if (Invoker.Instance.IsInvokingDelayed(HideShadowDelay))

@@ -32,8 +32,9 @@ public class Pot : MonoBehaviour
     // Balls with potCollide off pass through without scoring or counting a move.
     if (ball != null && ball.potCollide == false) return;
 
-    // An object that already exploded is ignored, so a second contact cannot score twice.
-    if (meshObject != null && meshObject.isExploded == true) return;
+    // An object that already exploded, or bounced and waits to explode, is ignored, so a second
+    // contact cannot score twice.
+    if (meshObject != null && (meshObject.isExploded == true || meshObject.IsInvoking(Strings.Explode))) return;
 
     // A new ball reaching the pot ends a move. The move limit is only decremented while it is
     // above zero, so it never goes negative.

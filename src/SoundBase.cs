@@ -141,10 +141,11 @@ public class SoundBase : MonoBehaviour
 
     public static void StopLoop(AudioClip ac)
     {
-        // Fades over 0.25s and destroys the source just after, so the next PlayLoop adds a new
-        // source; the clip argument is not checked.
+        // Fades over 0.25s and destroys the source just after; the reference is dropped at once,
+        // so the next PlayLoop adds a new source; the clip argument is not checked.
         Instance.loopsSource.DOFade(0, .25f);
         Destroy(Instance.loopsSource, .26f);
+        Instance.loopsSource = null;
     }
 
     private HashSet<int> timeLock = new HashSet<int>();

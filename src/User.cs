@@ -149,7 +149,7 @@ public class User
             lives.count = 0;
         }
 
-        SaveLives(dataLives.timestamp);
+        SaveLives(dataLives.timestamp, false);
 
         // The refill timer is rebuilt from nothing: it is cleared, then gets one entry per missing
         // life. With LifesMax 5 and 2 loaded lives, AddToTimer runs 3 times.
@@ -476,9 +476,9 @@ public class User
                 newLevelData.winCount = oldLevelData.winCount;
                 newLevelData.failedCount = oldLevelData.failedCount;
 
-                // Stars are written both under "Score" and under StarsCount so that both key
-                // formats used elsewhere can read them.
-                PlayerPrefs.SetInt("Score" + i, oldLevelData.stars);//compatibility with map
+                // The score goes under "Score" and the stars under StarsCount, as UpdateLevel
+                // writes them and InitScript reads them back.
+                PlayerPrefs.SetInt("Score" + i, oldLevelData.score);//compatibility with map
                 PlayerPrefs.SetInt(string.Format("Level.{0:000}.StarsCount", i), oldLevelData.stars);//compatibility with unlocklevel script
                 PlayerPrefs.SetInt(string.Format("Level.{0:000}.WinCount", i), oldLevelData.winCount);
                 PlayerPrefs.SetInt(string.Format("Level.{0:000}.FailedCount", i), oldLevelData.failedCount);

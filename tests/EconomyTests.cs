@@ -133,6 +133,14 @@ public class EconomyTests
         Assert.Contains("gems: 54", output);
         Assert.Contains("daily reward badge: off", output);
         Assert.Contains("not interactable: Day2", output);
+
+        // day 15's potion is still locked: a rainbow booster comes instead
+        var day15 = PastLevel24(1);
+        day15["DailyRewardList"] = "{\"list\":[0,1,2,3,4,5,6,7,8,9,10,11,12,13,14],\"timestamp\":\"" + MinutesAgo(1440) + "\"}";
+        day15["Elixir1"] = -1;
+        string lockedPotion = Play.RunIn(Returning(day15), "press LoadScene map", "wait 1", "press ClaimDay Day15");
+        Assert.Contains("popup DailyRewardsClaim: (open) Day 15 | 1", lockedPotion);
+        Assert.Contains("boosters: fire 0 magic 0 rainbow 1", lockedPotion);
     }
 
     [Fact]

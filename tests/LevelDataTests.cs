@@ -31,5 +31,10 @@ public class LevelDataTests
         Assert.Equal(1, LevelData.map[0]);
         Assert.Equal(3, LevelData.map[10]);
         Assert.Contains(BallType.blue, LevelData.colorsLevel);
+
+        // a level with fewer map rows keeps none of the rows loaded before it
+        LevelData.ProcessGameDataFromString("MODE 0\nLIMIT 0/20\n1 1 2 2 3 3 1 1 2 2 3\n");
+        Assert.Equal(20, LevelData.limitAmount);
+        Assert.Equal(0, LevelData.map[11]);
     }
 }

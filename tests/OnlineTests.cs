@@ -72,7 +72,10 @@ public class OnlineTests
     {
         string first = Play.NewFolder(), second = Play.NewFolder();
         Play.RunIn(first, Then(connect, playLevel1SignedIn));
-        File.Copy(Path.Combine(first, "database.json"), Path.Combine(second, "database.json"));
+        // the database holds level 1 alone, under its key, with a score won elsewhere
+        var played = JsonNode.Parse(File.ReadAllText(Path.Combine(first, "database.json")));
+        played["users"]["100001"]["levels"]["1"] = new JsonObject { ["score"] = 700, ["stars"] = 2, ["winCount"] = 1, ["failedCount"] = 0 };
+        File.WriteAllText(Path.Combine(second, "database.json"), played.ToJsonString());
         string merged = Play.RunIn(second, connect);
         string offline = Play.RunWith(first, "GAME_NETWORK", "none", playLevel1);
         // the same user signs in again with achievements newer on this device than in the database
@@ -92,6 +95,9 @@ public class OnlineTests
         Assert.Contains("lives: 4 refill in", merged);
         Assert.Contains("gems: 60", merged);
         Assert.DoesNotContain("> Database users/100001 =", merged);
+        string secondPrefs = File.ReadAllText(Path.Combine(second, "PlayerPrefs.json"));
+        Assert.Contains("\"Score1\":700", secondPrefs);
+        Assert.Contains("\"Level.001.StarsCount\":2", secondPrefs);
         Assert.Contains("lives: 3", offline);
         Assert.DoesNotContain("> Database", offline);
         Assert.Contains("> Database users/100001/achievements/Get10Stars = 9", uploaded);

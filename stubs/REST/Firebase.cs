@@ -88,14 +88,14 @@ namespace REST
             return result.Count == 0 ? null : result;
         }
 
-        // Objects keyed 0, 1, 2... come back as lists when at least half the slots are filled.
+        // Objects keyed 0, 1, 2... come back as lists when more than half the slots are filled.
         internal static JsonNode Render(JsonNode node)
         {
             JsonObject source = node as JsonObject;
             if (source == null) return node == null ? null : node.DeepClone();
             bool list = source.All(item => item.Key.Length > 0 && item.Key.Length < 9 && item.Key.All(char.IsAsciiDigit));
             int max = list ? source.Max(item => int.Parse(item.Key)) : 0;
-            if (list && max < source.Count * 2)
+            if (list && max + 1 < source.Count * 2)
             {
                 JsonNode[] items = new JsonNode[max + 1];
                 foreach (KeyValuePair<string, JsonNode> item in source) items[int.Parse(item.Key)] = Render(item.Value);
