@@ -57,21 +57,20 @@ public class Bug : MonoBehaviour
 			halfWidth = bugMover.transform.parent.localScale.x * randomRect.width / 2f;
 			halfHeight = bugMover.transform.parent.localScale.y * randomRect.height / 2f;
 			iTween.Init(bugMover);
-			int num = 0;
+			int prefabOffset = 0;
 			// Levels 192 to 226 use the alternate prefab set, offset by 3 from the type index.
 			if (LevelData.level >= 192 && LevelData.level <= 226)
 			{
-				num = 3;
+				prefabOffset = 3;
 			}
-			GameObject gameObject = Object.Instantiate(prefabs[(int)(type + num)], Vector3.zero, Quaternion.identity);
-			skeletonAnim = gameObject.GetComponent<Spine.Unity.SkeletonAnimation>();
-			gameObject.transform.SetParent(base.transform, false);
+			GameObject bugObject = Object.Instantiate(prefabs[(int)(type + prefabOffset)], Vector3.zero, Quaternion.identity);
+			skeletonAnim = bugObject.GetComponent<Spine.Unity.SkeletonAnimation>();
+			bugObject.transform.SetParent(base.transform, false);
 		}
 		else
 		{
 			skeletonAnim = GetComponent<Spine.Unity.SkeletonAnimation>();
-			CircleCollider2D componentInChildren = GetComponentInChildren<CircleCollider2D>();
-			Object.Destroy(componentInChildren);
+			Object.Destroy(GetComponentInChildren<CircleCollider2D>());
 		}
 		movingHit = false;
 		LocalMove();
@@ -101,30 +100,30 @@ public class Bug : MonoBehaviour
 		Vector3 position = bugMover.transform.parent.position;
 		// Caps the random bend of the curve at ±2 and at twice the distance between the points.
 		// Example: points 0.5 apart allow ±1.
-		float num = (pos1 - pos2).magnitude / 0.5f;
-		float min = Mathf.Clamp(-2f, 0f - num, 0f);
-		float max = Mathf.Clamp(2f, 0f, num);
-		float num2 = Mathf.Lerp(pos1.x, pos2.x, 0.5f) + Random.Range(min, max);
-		float num3 = Mathf.Lerp(pos1.y, pos2.y, 0.5f) + Random.Range(min, max);
+		float maxBend = (pos1 - pos2).magnitude / 0.5f;
+		float min = Mathf.Clamp(-2f, 0f - maxBend, 0f);
+		float max = Mathf.Clamp(2f, 0f, maxBend);
+		float x = Mathf.Lerp(pos1.x, pos2.x, 0.5f) + Random.Range(min, max);
+		float y = Mathf.Lerp(pos1.y, pos2.y, 0.5f) + Random.Range(min, max);
 		// The x clamp compares against ±halfWidth without adding the parent's x, unlike the y
 		// clamp.
-		if (num2 > halfWidth)
+		if (x > halfWidth)
 		{
-			num2 = halfWidth - Random.Range(0f, 1f);
+			x = halfWidth - Random.Range(0f, 1f);
 		}
-		if (num2 < 0f - halfWidth)
+		if (x < 0f - halfWidth)
 		{
-			num2 = 0f - halfWidth + Random.Range(0f, 1f);
+			x = 0f - halfWidth + Random.Range(0f, 1f);
 		}
-		if (num3 > halfHeight + position.y)
+		if (y > halfHeight + position.y)
 		{
-			num3 = position.y + halfHeight - Random.Range(0f, 1f);
+			y = position.y + halfHeight - Random.Range(0f, 1f);
 		}
-		if (num3 < 0f - halfHeight + position.y)
+		if (y < 0f - halfHeight + position.y)
 		{
-			num3 = position.y + (0f - halfHeight) + Random.Range(0f, 1f);
+			y = position.y + (0f - halfHeight) + Random.Range(0f, 1f);
 		}
-		return new Vector3(num2, num3, 0f);
+		return new Vector3(x, y, 0f);
 	}
 
 	/// <summary>
@@ -133,7 +132,7 @@ public class Bug : MonoBehaviour
 	/// </summary>
 	public void LocalMove()
 	{
-		float num = Random.Range(2f, 4f);
+		float duration = Random.Range(2f, 4f);
 		if (isActive)
 		{
 			Vector3[] path = new Vector3[4]
@@ -143,10 +142,10 @@ public class Bug : MonoBehaviour
 				Random.insideUnitCircle * localMoveRadius,
 				base.transform.localPosition
 			};
-			iTween.MoveTo(base.gameObject, iTween.Hash(Strings.path, path, Strings.time, num, Strings.easetype, iTween.EaseType.linear, Strings.islocal, true));
-			iTween.RotateTo(base.gameObject, iTween.Hash(Strings.z, Random.Range(-15f, 15f), Strings.time, num));
+			iTween.MoveTo(base.gameObject, iTween.Hash(Strings.path, path, Strings.time, duration, Strings.easetype, iTween.EaseType.linear, Strings.islocal, true));
+			iTween.RotateTo(base.gameObject, iTween.Hash(Strings.z, Random.Range(-15f, 15f), Strings.time, duration));
 		}
-		Invoke("LocalMove", num + 0.001f);
+		Invoke("LocalMove", duration + 0.001f);
 	}
 
 	/// <summary>
