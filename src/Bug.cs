@@ -63,14 +63,14 @@ public class Bug : MonoBehaviour
 			{
 				prefabOffset = 3;
 			}
-			GameObject bugObject = Object.Instantiate(prefabs[(int)(type + prefabOffset)], Vector3.zero, Quaternion.identity);
+			GameObject bugObject = Instantiate(prefabs[(int)(type + prefabOffset)], Vector3.zero, Quaternion.identity);
 			skeletonAnim = bugObject.GetComponent<Spine.Unity.SkeletonAnimation>();
-			bugObject.transform.SetParent(base.transform, false);
+			bugObject.transform.SetParent(transform, false);
 		}
 		else
 		{
 			skeletonAnim = GetComponent<Spine.Unity.SkeletonAnimation>();
-			Object.Destroy(GetComponentInChildren<CircleCollider2D>());
+			Destroy(GetComponentInChildren<CircleCollider2D>());
 		}
 		movingHit = false;
 		LocalMove();
@@ -90,8 +90,8 @@ public class Bug : MonoBehaviour
 		}
 		// Picks a spot at least 2 units to the left or right of the centre. This assumes halfWidth
 		// is above 2.
-		float x = bugMover.transform.parent.position.x + (leftSide ? Random.Range(0f - halfWidth, -2f) : Random.Range(2f, halfWidth));
-		float y = bugMover.transform.parent.position.y + Random.Range(0f - halfHeight, halfHeight);
+		float x = bugMover.transform.parent.position.x + (leftSide ? Random.Range(-halfWidth, -2f) : Random.Range(2f, halfWidth));
+		float y = bugMover.transform.parent.position.y + Random.Range(-halfHeight, halfHeight);
 		return new Vector3(x, y, 0f);
 	}
 
@@ -101,7 +101,7 @@ public class Bug : MonoBehaviour
 		// Caps the random bend of the curve at ±2 and at twice the distance between the points.
 		// Example: points 0.5 apart allow ±1.
 		float maxBend = (pos1 - pos2).magnitude / 0.5f;
-		float min = Mathf.Clamp(-2f, 0f - maxBend, 0f);
+		float min = Mathf.Clamp(-2f, -maxBend, 0f);
 		float max = Mathf.Clamp(2f, 0f, maxBend);
 		float x = Mathf.Lerp(pos1.x, pos2.x, 0.5f) + Random.Range(min, max);
 		float y = Mathf.Lerp(pos1.y, pos2.y, 0.5f) + Random.Range(min, max);
@@ -111,17 +111,17 @@ public class Bug : MonoBehaviour
 		{
 			x = halfWidth - Random.Range(0f, 1f);
 		}
-		if (x < 0f - halfWidth)
+		if (x < -halfWidth)
 		{
-			x = 0f - halfWidth + Random.Range(0f, 1f);
+			x = -halfWidth + Random.Range(0f, 1f);
 		}
 		if (y > halfHeight + position.y)
 		{
 			y = position.y + halfHeight - Random.Range(0f, 1f);
 		}
-		if (y < 0f - halfHeight + position.y)
+		if (y < -halfHeight + position.y)
 		{
-			y = position.y + (0f - halfHeight) + Random.Range(0f, 1f);
+			y = position.y - halfHeight + Random.Range(0f, 1f);
 		}
 		return new Vector3(x, y, 0f);
 	}
@@ -137,13 +137,13 @@ public class Bug : MonoBehaviour
 		{
 			Vector3[] path = new Vector3[4]
 			{
-				base.transform.localPosition,
+				transform.localPosition,
 				Random.insideUnitCircle * localMoveRadius,
 				Random.insideUnitCircle * localMoveRadius,
-				base.transform.localPosition
+				transform.localPosition
 			};
-			iTween.MoveTo(base.gameObject, iTween.Hash(Strings.path, path, Strings.time, duration, Strings.easetype, iTween.EaseType.linear, Strings.islocal, true));
-			iTween.RotateTo(base.gameObject, iTween.Hash(Strings.z, Random.Range(-15f, 15f), Strings.time, duration));
+			iTween.MoveTo(gameObject, iTween.Hash(Strings.path, path, Strings.time, duration, Strings.easetype, iTween.EaseType.linear, Strings.islocal, true));
+			iTween.RotateTo(gameObject, iTween.Hash(Strings.z, Random.Range(-15f, 15f), Strings.time, duration));
 		}
 		Invoke("LocalMove", duration + 0.001f);
 	}
@@ -235,7 +235,7 @@ public class Bug : MonoBehaviour
 	{
 		if (col.collider.gameObject.layer == layerMask && GamePlay.Instance.GameStatus == GameStatus.Playing)
 		{
-			PopupScore(score, base.transform.position);
+			PopupScore(score, transform.position);
 			if (!movingHit)
 			{
 				StartCoroutine(MoveHit());
@@ -251,7 +251,7 @@ public class Bug : MonoBehaviour
 			{
 				// One popup object per bug is reused; it is created lazily on the first scoring
 				// hit.
-				poptxt = Object.Instantiate(GamePlay.Instance.popupScoreBug, pos, Quaternion.identity);
+				poptxt = Instantiate(GamePlay.Instance.popupScoreBug, pos, Quaternion.identity);
 				popAnim = poptxt.GetComponent<Animation>();
 			}
 			GamePlay.Instance.Score += value;
