@@ -133,7 +133,7 @@ public class Ball : MeshObject
         transform.localScale = Vector3.one;
         Ball_Freeze.freezeDontDestroy = false;
         circleCollider.enabled = true;
-        Vector2 start = (Vector2)Catapult.Instance.anchor.transform.position;
+        Vector2 start = Catapult.Instance.anchor.transform.position;
         Vector2 dir = (DrawLine.Instance.waypoints[2] - start).normalized * launchSpeed;
         rigibody.velocity = Vector2.zero;
         rigibody.AddForce(dir);

@@ -133,7 +133,7 @@ public class Ball_Electric : Ball
             obj.transform.parent = Creator.Instance.Meshes.transform;
 
         // The line effect is centred at x 0 at the ball's height.
-        obj.transform.position = new Vector3(0, transform.position.y, -0);
+        obj.transform.position = new Vector3(0, transform.position.y, 0);
 
         base.Explode();
     }

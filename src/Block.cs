@@ -77,12 +77,12 @@ public class Block : MeshObject
         transform.localPosition += Vector3.forward * 10f;
         gameObject.layer = LayerMask.NameToLayer(Strings.FallingBall);
         transform.DOKill();
-        iTween.Stop ((gameObject));
+        iTween.Stop (gameObject);
         if (rigibody == null) {
             rigibody = gameObject.AddComponent<Rigidbody2D> ();
             // Random.Range on ints excludes the upper bound, so the sideways push is -2, -1, 0 or
             // 1.
-            rigibody.velocity = new Vector2 ((float)Random.Range (-2, 2), 0);
+            rigibody.velocity = new Vector2 (Random.Range (-2, 2), 0);
         }
         rigibody.isKinematic = false;
         rigibody.gravityScale = 1;
@@ -173,7 +173,7 @@ public class Block : MeshObject
         }
         gameObject.layer = LayerMask.NameToLayer(Strings.ExplodedBall);
         transform.DOKill();
-        iTween.Stop ((gameObject));
+        iTween.Stop (gameObject);
 
         if (particles != null) {
             particles.Stop();

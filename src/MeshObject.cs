@@ -70,7 +70,7 @@ public class MeshObject : MonoBehaviour
     public void AddCloud()
     {
         this.hasCloud = true;
-        this.Cloud = (GameObject)Instantiate(Creator.Instance.cloud_prefab, Vector3.zero, Quaternion.identity);
+        this.Cloud = Instantiate(Creator.Instance.cloud_prefab, Vector3.zero, Quaternion.identity);
 
         this.Cloud.transform.parent = this.transform;
         this.Cloud.transform.localPosition = new Vector3(0f, 0f, -90f);
@@ -99,7 +99,7 @@ public class MeshObject : MonoBehaviour
     public void AddChain()
     {
         this.hasChain = true;
-        this.Chain = (GameObject)Instantiate(Creator.Instance.chain_prefab, this.gameObject.transform.position, Quaternion.identity);
+        this.Chain = Instantiate(Creator.Instance.chain_prefab, this.gameObject.transform.position, Quaternion.identity);
         this.Chain.transform.parent = this.transform;
         this.Chain.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
         this.Chain.transform.localPosition = new Vector3(0.015f, -0.01f, -85f);
@@ -136,7 +136,7 @@ public class MeshObject : MonoBehaviour
         this.freezeTime = maxFreezeTime;
         this.hasFreeze = true;
 
-        this.Freeze = (GameObject)Instantiate(Creator.Instance.freeze_prefab, this.gameObject.transform.position, Quaternion.identity);
+        this.Freeze = Instantiate(Creator.Instance.freeze_prefab, this.gameObject.transform.position, Quaternion.identity);
         this.Freeze.transform.parent = this.transform;
         this.Freeze.transform.localPosition = Vector3.zero;
         this.Freeze.transform.localScale = new Vector3(1.06f, 1.03f, 1f);
@@ -177,7 +177,7 @@ public class MeshObject : MonoBehaviour
         Ball_Freeze.balls.Remove(this);
 
         this.Freeze.GetComponent<Animation>().Play("freeze_disappier");
-        GameObject explosion = (GameObject)Instantiate(Creator.Instance.freezeExplosion_prefab, Vector3.zero, Quaternion.identity);
+        GameObject explosion = Instantiate(Creator.Instance.freezeExplosion_prefab, Vector3.zero, Quaternion.identity);
         explosion.transform.SetParent(this.transform, false);
         // Destroyed after one second so the disappear animation has time to play.
         Destroy(Freeze, 1f);
