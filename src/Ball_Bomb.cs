@@ -31,7 +31,7 @@ public class Ball_Bomb : Ball
     {
         // Maps the ball type to a blast depth starting at 1 for type value 13, so value 14 gives
         // depth 2; the sprite index is depth minus one.
-        depth = (int)bt - 13 + 1;
+        depth = (int)bt - (int)BallType.bomb_1 + 1;
         spriteRenderer.sprite = Creator.Instance.bomb_sprites[depth - 1];
     }
 
