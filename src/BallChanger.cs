@@ -26,13 +26,13 @@ public class BallChanger : MonoBehaviour {
 	
 	private void Start(){	
 		UnlockInput();
-		EventTrigger m_Trigger = GetComponent<EventTrigger>();
+		EventTrigger trigger = GetComponent<EventTrigger>();
 		
 		EventTrigger.Entry dragEntry = new EventTrigger.Entry();
    		dragEntry.eventID = EventTriggerType.Drag;
 		dragEntry.callback.AddListener((data) => { OnDrag((PointerEventData)data); });
 		
-		m_Trigger.triggers.Add(dragEntry);
+		trigger.triggers.Add(dragEntry);
 	}
 	
 	public void PointerDown() {

@@ -116,10 +116,10 @@ public class Ball_Bomb : Ball
 
         if (b.Count >= 0)
         {
-            var c = DestroyBallsInArray(b);
+            var destroyedCount = DestroyBallsInArray(b);
 
             // More than six cleared color balls triggers the huge-hit popup.
-            if (c > 6)
+            if (destroyedCount > 6)
                 GamePlay.Instance.StartCoroutine(GamePlay.Instance.PopupHugeHit(transform.position, meshPersist));
         }
     }

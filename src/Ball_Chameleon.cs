@@ -31,10 +31,10 @@ public class Ball_Chameleon : Ball
     {
         // The mesh point is kept before detaching, since the search starts from it after mesh is
         // cleared.
-        MeshPoint a = mesh;
+        MeshPoint startPoint = mesh;
         base.RemoveFromMeshPoint();
 
-        if (a == null)
+        if (startPoint == null)
         {
             return;
         }
@@ -67,11 +67,11 @@ public class Ball_Chameleon : Ball
         b.Clear();
         p.Clear();
 
-        p.Add(a);//put start element in working container
+        p.Add(startPoint);//put start element in working container
 
         queue1p.Clear();
         queue2.Clear();
-        queue1p.Enqueue(a); //place first element in quee for check
+        queue1p.Enqueue(startPoint); //place first element in quee for check
         queue2.Enqueue(0); //place first element in row of quee for check
 
         while (queue1p.Any()) //If something is inside - check for elements
@@ -177,49 +177,49 @@ public class Ball_Chameleon : Ball
         transform.GetChild(1).gameObject.SetActive(false);
 
         var ball = Creator.Instance.CreateBall(meshPersist.transform.position, toChange, false, meshPersist.row);
-        var second_b = ball.GetComponent<Ball>();
+        var replacement = ball.GetComponent<Ball>();
 
         ball.GetComponent<Animation>().Play(Strings.ball_appier);
         ball.transform.parent = Creator.Instance.Balls.transform;
         ball.layer = LayerMask.NameToLayer(Strings.Ball);
-        meshPersist.AddObject(second_b);
+        meshPersist.AddObject(replacement);
         // The new ball sits in the mesh, so it is given no physics body or trail particles.
-        Destroy(second_b.rigibody);
-        Destroy(second_b.particles);
-        second_b.potCollide = true;
-        second_b.spriteRenderer.sortingOrder = 100;
+        Destroy(replacement.rigibody);
+        Destroy(replacement.particles);
+        replacement.potCollide = true;
+        replacement.spriteRenderer.sortingOrder = 100;
 
-        Color cpfc;
+        Color burstColor;
 
         // Tints the burst to match the new color, with white for any type not listed.
         switch (toChange)
         {
             case BallType.blue:
-                cpfc = GameColors.colorBlue;
+                burstColor = GameColors.colorBlue;
                 break;
             case BallType.green:
-                cpfc = GameColors.colorGreen;
+                burstColor = GameColors.colorGreen;
                 break;
             case BallType.red:
-                cpfc = GameColors.colorRed;
+                burstColor = GameColors.colorRed;
                 break;
             case BallType.violet:
-                cpfc = GameColors.colorViolet;
+                burstColor = GameColors.colorViolet;
                 break;
             case BallType.yellow:
-                cpfc = GameColors.colorYellow;
+                burstColor = GameColors.colorYellow;
                 break;
             default:
-                cpfc = Color.white;
+                burstColor = Color.white;
                 break;
         }
 
-        var go = EZ_PoolManager.Spawn(Creator.Instance.colorChangePrefab.transform, ball.transform.position, Quaternion.identity).gameObject;
-        var em = go.GetComponent<ParticleSystem>().main;
-        em.startColor = cpfc;
+        var burst = EZ_PoolManager.Spawn(Creator.Instance.colorChangePrefab.transform, ball.transform.position, Quaternion.identity).gameObject;
+        var burstMain = burst.GetComponent<ParticleSystem>().main;
+        burstMain.startColor = burstColor;
 
-        go.transform.parent = ball.transform;
-        go.transform.localScale = Vector3.one;
+        burst.transform.parent = ball.transform;
+        burst.transform.localScale = Vector3.one;
     }
 
     public override void ExplodeAnimation()

@@ -22,15 +22,15 @@ public class Ball_Electric : Ball
     {
         List<MeshObject> b = new List<MeshObject>();
 
-        RaycastHit2D[] rch;
+        RaycastHit2D[] lineHits;
 
         // The cast runs 10 units to each side of the ball and also hits boosters and exploded
         // balls.
-        rch = Physics2D.LinecastAll(transform.position - Vector3.left * 10,
+        lineHits = Physics2D.LinecastAll(transform.position - Vector3.left * 10,
                                 transform.position - Vector3.right * 10,
                                 layerMaskBCB | 1 << LayerMask.NameToLayer(Strings.Booster) | 1 << LayerMask.NameToLayer(Strings.ExplodedBall));
 
-        foreach (var r in rch)
+        foreach (var r in lineHits)
         {
             var go = r.collider.gameObject;
             MeshObject ball = go.GetComponent<MeshObject>();

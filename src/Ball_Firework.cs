@@ -119,12 +119,12 @@ public class Ball_Firework : Ball
         // The two midpoints bend to opposite sides, giving an S-shaped path.
         bool randomBool = (Random.Range(0, 2) == 0);
 
-        Vector3 Topos = fw.transform.parent.InverseTransformPoint(v);
+        Vector3 targetPos = fw.transform.parent.InverseTransformPoint(v);
 
-        Vector3 midPos1 = GetRandomCurve(fw.transform.localPosition, Topos, 0.33f, randomBool);
-        Vector3 midPos2 = GetRandomCurve(fw.transform.localPosition, Topos, 0.66f, !randomBool);
+        Vector3 midPos1 = GetRandomCurve(fw.transform.localPosition, targetPos, 0.33f, randomBool);
+        Vector3 midPos2 = GetRandomCurve(fw.transform.localPosition, targetPos, 0.66f, !randomBool);
 
-        Vector3[] tempPath = { midPos1, midPos2, Topos };
+        Vector3[] tempPath = { midPos1, midPos2, targetPos };
 
         float length = PathCalculator.Length(tempPath);
 

@@ -59,21 +59,21 @@ public class Ball_Rose : Ball
             }
         }
 
-        foreach (var a1 in b)
+        foreach (var rose in b)
         {
-            if (a1 != null)
-                a1.checkedList = false;
+            if (rose != null)
+                rose.checkedList = false;
         }
 
         //EXPLODE BALLS IN LIST
         if (b.Count >= 5)
         {
-            foreach (var a1 in b)
+            foreach (var rose in b)
             {
-                if (a1.mesh == null)
+                if (rose.mesh == null)
                     continue;
 
-                a1.ExplodeDelayed(true);
+                rose.ExplodeDelayed(true);
             }
         }
     }
@@ -83,10 +83,10 @@ public class Ball_Rose : Ball
         SoundBase.PlayOneShotTimeLock(SoundBase.Instance.bubblePlop, .05f);
         destroyParticles.Play();
 
-        var p = transform.position;
+        var position = transform.position;
         // Moves the rose to z -10 so its burst draws in front of the other balls.
-        p.z = -10;
-        transform.position = p;
+        position.z = -10;
+        transform.position = position;
 
         DOTween.Sequence().SetDelay(.25f).Append(transform.DOScale(1.2f, .1f)).Append(transform.DOScale(0, .25f));
     }

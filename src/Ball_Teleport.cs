@@ -36,9 +36,9 @@ public class Ball_Teleport : Ball
             // Range upper bound is (3 - destroyCount) * 2: with destroyCount 3 it is 0 and Range
             // returns 0, so only idle plays; after one use it is 0..1, after two 0..3, so idle2
             // becomes more likely.
-            int anim = Random.Range(0, (3 - destroyCount) * 2);
+            int idleIndex = Random.Range(0, (3 - destroyCount) * 2);
 
-            if (anim == 0)
+            if (idleIndex == 0)
             {
                 spineAnim.state.SetAnimation(0, Strings.idle, false);
             }
@@ -106,9 +106,9 @@ public class Ball_Teleport : Ball
 
             SoundBase.PlayOneShot(SoundBase.Instance.ballTeleportOut, 0.75f);
 
-            GameObject tp = Instantiate(teleportOut_prefab, ball.transform.position, Quaternion.identity);
-            tp.transform.parent = ball.transform;
-            tp.transform.localScale = Vector3.one;
+            GameObject teleportOut = Instantiate(teleportOut_prefab, ball.transform.position, Quaternion.identity);
+            teleportOut.transform.parent = ball.transform;
+            teleportOut.transform.localScale = Vector3.one;
 
             // Teleporter explodes after its last charge, once the bubble has been placed.
             if (destroyCount <= 0)
