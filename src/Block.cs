@@ -88,10 +88,10 @@ public class Block : MeshObject
         rigibody.gravityScale = 1;
         rigibody.interpolation = RigidbodyInterpolation2D.Interpolate;
         circleCollider.enabled = true;
-        PhysicsMaterial2D p = new PhysicsMaterial2D ();
-        p.bounciness = 0.7f;
-        p.friction = 0.2f;
-        circleCollider.sharedMaterial = p;
+        PhysicsMaterial2D physicsMaterial = new PhysicsMaterial2D ();
+        physicsMaterial.bounciness = 0.7f;
+        physicsMaterial.friction = 0.2f;
+        circleCollider.sharedMaterial = physicsMaterial;
         circleCollider.isTrigger = false;
     }
 

@@ -234,12 +234,12 @@ public class ColorBallScript : MonoBehaviour
     /// </summary>
     public void SetColor(BallType color, bool newball)
     {
-        int mColorCount = colorsCount.Count();
+        int colorCount = colorsCount.Count();
         int colorsInLevel = LevelData.colorsLevel.Count;
 
         // Counts only bubbles on the grid and not above meshMaxPosY + 0.5, i.e. the colours a shot
         // can currently match.
-        if (newball && mColorCount > 0)
+        if (newball && colorCount > 0)
         {
             ColorsCount currentColorSettedCount = new ColorsCount();
             ColorBallScript[] balls = Creator.Instance.Balls.GetComponentsInChildren<ColorBallScript>();
@@ -416,11 +416,11 @@ public class ColorBallScript : MonoBehaviour
                 break;
         }
 
-        GameObject explosionPrefab = EZ_Pooling.EZ_PoolManager.Spawn(Creator.Instance.colorChangePrefab.transform, gameObject.transform.position, Quaternion.identity).gameObject;
-        var main = explosionPrefab.GetComponent<ParticleSystem>().main;
+        GameObject colorChange = EZ_Pooling.EZ_PoolManager.Spawn(Creator.Instance.colorChangePrefab.transform, gameObject.transform.position, Quaternion.identity).gameObject;
+        var main = colorChange.GetComponent<ParticleSystem>().main;
         main.startColor = color;
-        explosionPrefab.transform.parent = gameObject.transform;
-        explosionPrefab.transform.localScale = Vector3.one;
+        colorChange.transform.parent = gameObject.transform;
+        colorChange.transform.localScale = Vector3.one;
     }
 
     /// <summary>
@@ -430,7 +430,7 @@ public class ColorBallScript : MonoBehaviour
     {
         bool replaceActive = true;
         bool replaceNext = true;
-        bool replaceaNext = true;
+        bool replaceBooster = true;
         ColorBallScript[] balls = Creator.Instance.Balls.GetComponentsInChildren<ColorBallScript>();
         foreach (var ball in balls)
         {
@@ -456,11 +456,11 @@ public class ColorBallScript : MonoBehaviour
 
             if (Catapult.Instance.BallBooster != null && Catapult.Instance.BallBooster.colorBall != null && Catapult.Instance.BallBooster.colorBall.mainColor == ball.mainColor)
             {
-                replaceaNext = false;
+                replaceBooster = false;
             }
 
             // Stops early once all three loaded bubbles have a match.
-            if (!replaceNext && !replaceActive && !replaceaNext)
+            if (!replaceNext && !replaceActive && !replaceBooster)
             {
                 return;
             }
@@ -482,7 +482,7 @@ public class ColorBallScript : MonoBehaviour
             RandomizeColorOfBall(Catapult.Instance.BallSecond);
         }
 
-        if (replaceaNext &&
+        if (replaceBooster &&
             Catapult.Instance.BallBooster != null &&
             Catapult.Instance.BallBooster.colorBall != null)
         {
@@ -513,16 +513,16 @@ public class ColorBallScript : MonoBehaviour
         // Skipped when the board has no colours left.
         if (ball != null && ball.colorBall != null && colorsCount.Count() > 0)
         {
-            Transform explosionPrefabTransform = EZ_Pooling.EZ_PoolManager.Spawn(Creator.Instance.explosion_prefab.transform, ball.transform.position, Quaternion.identity);
-            if (explosionPrefabTransform == null)
+            Transform explosionTransform = EZ_Pooling.EZ_PoolManager.Spawn(Creator.Instance.explosion_prefab.transform, ball.transform.position, Quaternion.identity);
+            if (explosionTransform == null)
             {
                 return;
             }
-            GameObject explosionPrefab = explosionPrefabTransform.gameObject;
+            GameObject explosion = explosionTransform.gameObject;
             if (ball.transform.parent.parent != null)
-                explosionPrefab.transform.parent = ball.transform.parent.parent.transform;
-            explosionPrefab.transform.localScale = new Vector3(0.8f, 0.8f, 1);
-            Spine.Unity.SkeletonAnimation spineAnim = explosionPrefab.GetComponent<Spine.Unity.SkeletonAnimation>();
+                explosion.transform.parent = ball.transform.parent.parent.transform;
+            explosion.transform.localScale = new Vector3(0.8f, 0.8f, 1);
+            Spine.Unity.SkeletonAnimation spineAnim = explosion.GetComponent<Spine.Unity.SkeletonAnimation>();
             // Clearing the name first makes the same animation start over on a pooled instance.
             spineAnim.AnimationName = string.Empty;
             spineAnim.AnimationName = Strings.animation;

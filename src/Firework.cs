@@ -14,7 +14,7 @@ public class Firework : MonoBehaviour {
 	public bool isCompleted = false;
 	public int layerMaskBAB;
 	private int radius = 1;
-	private Vector3 deltaPos = Vector3.zero;
+	private Vector3 lastPosition = Vector3.zero;
 	private AudioSource audioSource;
 	public Collider2D[] hits;
 
@@ -33,7 +33,7 @@ public class Firework : MonoBehaviour {
 	
 
 	private void Update() {
-		deltaPos = this.transform.position;
+		lastPosition = this.transform.position;
 	}
 
 	IEnumerator Tail()
@@ -53,10 +53,10 @@ public class Firework : MonoBehaviour {
 	}
 
 	void LateUpdate() {
-		if (deltaPos != this.transform.position) {
+		if (lastPosition != this.transform.position) {
 			// Points the rocket along its last frame's movement, using the position saved in
 			// Update.
-			_direction = (deltaPos - this.transform.position).normalized;
+			_direction = (lastPosition - this.transform.position).normalized;
 			_lookRotation = Quaternion.LookRotation(_direction);
 			this.transform.rotation = _lookRotation;
 		}

@@ -303,21 +303,21 @@ public class MeshObject : MonoBehaviour
             // units, at i=2 it is 1.
             Vector3 newOffset = new Vector3(velocity.x, velocity.y, 0) / i / 100f;
             
-            Vector3 fistP = o.mesh.transform.localPosition;
+            Vector3 meshPosition = o.mesh.transform.localPosition;
             // Each swing is smaller than the one before and also shrinks with depth. At i=1 the
             // divisors are 1, 2 and 4; at i=2 they are 1.5, 3 and 6.
-            Vector3 point1 = fistP + newOffset / (1f + (i - 1) * 0.5f);
-            Vector3 point2 = fistP + newOffset / (2f + (i - 1) * 1f);
-            Vector3 point3 = fistP + newOffset / (4f + (i - 1) * 2f);
+            Vector3 point1 = meshPosition + newOffset / (1f + (i - 1) * 0.5f);
+            Vector3 point2 = meshPosition + newOffset / (2f + (i - 1) * 1f);
+            Vector3 point3 = meshPosition + newOffset / (4f + (i - 1) * 2f);
             Vector3[] path = new Vector3[]
             {
                 start,
                 point1,
-                fistP,
+                meshPosition,
                 point2,
-                fistP,
+                meshPosition,
                 point3,
-                fistP
+                meshPosition
             };
 
             if (o.gameObject == this.gameObject)
@@ -328,9 +328,9 @@ public class MeshObject : MonoBehaviour
                     path = new Vector3[]
                     {
                         point2,
-                        fistP,
+                        meshPosition,
                         point3,
-                        fistP
+                        meshPosition
                     };
                 }
 
@@ -451,11 +451,11 @@ public class MeshObject : MonoBehaviour
 
         Vector3 p3 = new Vector3(curve.Evaluate(0.2f), curve1.Evaluate(0.2f), 0);
         Vector3[] path = { p3, target };
-        float leng = PathCalculator.Length(path);
+        float length = PathCalculator.Length(path);
 
         float velocity = 5f;
         // Constant speed of 5 units/s, so a 10-unit path takes 2 s.
-        float time = leng / velocity;
+        float time = length / velocity;
 
         if (LevelData.mode != ModeGame.Rounded && LevelData.mode != ModeGame.Points)
         {
