@@ -133,8 +133,8 @@ public class BoostersPicker : MonoBehaviour
 		// here.
 		if (InitScript.user.fireBooster.count > 0 && Catapult.Instance.Ball != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(boosterFire_prefab, Vector3.zero, Quaternion.identity);
-			Catapult.Instance.PushBoosterToCatapult(gameObject.GetComponent<Ball>());
+			GameObject booster = Instantiate(boosterFire_prefab, Vector3.zero, Quaternion.identity);
+			Catapult.Instance.PushBoosterToCatapult(booster.GetComponent<Ball>());
 			SoundBase.PlayOneShot(SoundBase.Instance.boosterFireClick, 0.25f);
 		}
 	}
@@ -164,8 +164,8 @@ public class BoostersPicker : MonoBehaviour
 		}
 		if (InitScript.user.rainbowBooster.count > 0 && Catapult.Instance.Ball != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(boosterRainbow_prefab, Vector3.zero, Quaternion.identity);
-			Catapult.Instance.PushBoosterToCatapult(gameObject.GetComponent<Ball>());
+			GameObject booster = Instantiate(boosterRainbow_prefab, Vector3.zero, Quaternion.identity);
+			Catapult.Instance.PushBoosterToCatapult(booster.GetComponent<Ball>());
 			SoundBase.PlayOneShot(SoundBase.Instance.boosterClick);
 		}
 	}
@@ -190,8 +190,8 @@ public class BoostersPicker : MonoBehaviour
 		}
 		else if (!(Catapult.Instance.Ball is Booster) && !(Catapult.Instance.BallSecond is Booster) && !(Catapult.Instance.BallBooster is Booster) && InitScript.user.magicBooster.count > 0 && Catapult.Instance.Ball != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(boosterMagic_prefab, Vector3.zero, Quaternion.identity);
-			Catapult.Instance.PushBoosterToCatapult(gameObject.GetComponent<Ball>());
+			GameObject booster = Instantiate(boosterMagic_prefab, Vector3.zero, Quaternion.identity);
+			Catapult.Instance.PushBoosterToCatapult(booster.GetComponent<Ball>());
 			SoundBase.PlayOneShot(SoundBase.Instance.boosterClick);
 		}
 	}
@@ -208,20 +208,20 @@ public class BoostersPicker : MonoBehaviour
 		}
 		// Unlike the cat booster, Alice and rabbit set lockIndicator.
 		Indicator.Instance.lockIndicator = true;
-		GameObject gameObject = UnityEngine.Object.Instantiate(boosterAlice_prefab, Vector3.zero, Quaternion.identity);
-		Catapult.Instance.PushBoosterToCatapult(gameObject.GetComponent<Ball>());
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
+		GameObject booster = Instantiate(boosterAlice_prefab, Vector3.zero, Quaternion.identity);
+		Catapult.Instance.PushBoosterToCatapult(booster.GetComponent<Ball>());
+		GameObject explosion = Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
 		// The explosion effect is parented to the booster, so it moves and is destroyed with it.
-		gameObject2.transform.SetParent(gameObject.transform, false);
-		ParticleSystem.MainModule main = gameObject2.GetComponent<ParticleSystem>().main;
+		explosion.transform.SetParent(booster.transform, false);
+		ParticleSystem.MainModule main = explosion.GetComponent<ParticleSystem>().main;
 		main.startColor = GameColors.colorRed;
 		// The PlayerPrefs flag makes the tutorial show once per install; it is set before the
 		// tutorial is spawned.
 		if (PlayerPrefs.GetInt("Tutorial_aliceBooster") == 0)
 		{
 			PlayerPrefs.SetInt("Tutorial_aliceBooster", 1);
-			GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Tutorials/Tutorial_aliceBooster"), base.gameObject.transform.position, Quaternion.identity);
-			gameObject3.transform.SetParent(Creator.Instance.Tutorials.transform, false);
+			GameObject tutorial = (GameObject)Instantiate(Resources.Load("Tutorials/Tutorial_aliceBooster"), gameObject.transform.position, Quaternion.identity);
+			tutorial.transform.SetParent(Creator.Instance.Tutorials.transform, false);
 		}
 	}
 
@@ -232,17 +232,17 @@ public class BoostersPicker : MonoBehaviour
 			GamePlay.Instance.GameStatus = GameStatus.Playing;
 		}
 		Indicator.Instance.lockIndicator = true;
-		GameObject gameObject = UnityEngine.Object.Instantiate(boosterRabbit_prefab, Vector3.zero, Quaternion.identity);
-		Catapult.Instance.PushBoosterToCatapult(gameObject.GetComponent<Ball>());
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
-		gameObject2.transform.SetParent(gameObject.transform, false);
-		ParticleSystem.MainModule main = gameObject2.GetComponent<ParticleSystem>().main;
+		GameObject booster = Instantiate(boosterRabbit_prefab, Vector3.zero, Quaternion.identity);
+		Catapult.Instance.PushBoosterToCatapult(booster.GetComponent<Ball>());
+		GameObject explosion = Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
+		explosion.transform.SetParent(booster.transform, false);
+		ParticleSystem.MainModule main = explosion.GetComponent<ParticleSystem>().main;
 		main.startColor = GameColors.colorBlue;
 		if (PlayerPrefs.GetInt("Tutorial_rabbitBooster") == 0)
 		{
 			PlayerPrefs.SetInt("Tutorial_rabbitBooster", 1);
-			GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Tutorials/Tutorial_rabbitBooster"), base.gameObject.transform.position, Quaternion.identity);
-			gameObject3.transform.SetParent(Creator.Instance.Tutorials.transform, false);
+			GameObject tutorial = (GameObject)Instantiate(Resources.Load("Tutorials/Tutorial_rabbitBooster"), gameObject.transform.position, Quaternion.identity);
+			tutorial.transform.SetParent(Creator.Instance.Tutorials.transform, false);
 		}
 	}
 
@@ -252,17 +252,17 @@ public class BoostersPicker : MonoBehaviour
 		{
 			GamePlay.Instance.GameStatus = GameStatus.Playing;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(boosterCat_prefab, Vector3.zero, Quaternion.identity);
-		Catapult.Instance.PushBoosterToCatapult(gameObject.GetComponent<Ball>());
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
-		gameObject2.transform.SetParent(gameObject.transform, false);
-		ParticleSystem.MainModule main = gameObject2.GetComponent<ParticleSystem>().main;
+		GameObject booster = Instantiate(boosterCat_prefab, Vector3.zero, Quaternion.identity);
+		Catapult.Instance.PushBoosterToCatapult(booster.GetComponent<Ball>());
+		GameObject explosion = Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
+		explosion.transform.SetParent(booster.transform, false);
+		ParticleSystem.MainModule main = explosion.GetComponent<ParticleSystem>().main;
 		main.startColor = GameColors.colorViolet;
 		if (PlayerPrefs.GetInt("Tutorial_catBooster") == 0)
 		{
 			PlayerPrefs.SetInt("Tutorial_catBooster", 1);
-			GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Tutorials/Tutorial_catBooster"), base.gameObject.transform.position, Quaternion.identity);
-			gameObject3.transform.SetParent(Creator.Instance.Tutorials.transform, false);
+			GameObject tutorial = (GameObject)Instantiate(Resources.Load("Tutorials/Tutorial_catBooster"), gameObject.transform.position, Quaternion.identity);
+			tutorial.transform.SetParent(Creator.Instance.Tutorials.transform, false);
 		}
 	}
 

@@ -40,7 +40,7 @@ public class Boss : MonoBehaviour
 		type = toSet;
 		if (type == BossType.None)
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 		else
 		{
@@ -131,28 +131,27 @@ public class Boss : MonoBehaviour
 		if (PlayerPrefs.GetInt("Tutorial_cloudBoss") == 0)
 		{
 			PlayerPrefs.SetInt("Tutorial_cloudBoss", 1);
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Tutorials/Tutorial_cloudBoss"), base.gameObject.transform.position, Quaternion.identity);
-			gameObject.transform.SetParent(Creator.Instance.Tutorials.transform, false);
+			GameObject tutorial = (GameObject)Instantiate(Resources.Load("Tutorials/Tutorial_cloudBoss"), gameObject.transform.position, Quaternion.identity);
+			tutorial.transform.SetParent(Creator.Instance.Tutorials.transform, false);
 		}
 		Character.Instance.Sad();
 		List<Ball> list = new List<Ball>();
-		Ball[] componentsInChildren = Creator.Instance.Balls.GetComponentsInChildren<Ball>();
-		int num = componentsInChildren.Length;
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = 500;
+		Ball[] balls = Creator.Instance.Balls.GetComponentsInChildren<Ball>();
+		int ballCount = balls.Length;
+		int attackedCount = 0;
+		int tries = 0;
+		int maxTries = 500;
 		// If there are no more balls than the target count, every eligible ball is taken.
 		// Otherwise random picks follow.
-		if (num <= attackNumberOfItems)
+		if (ballCount <= attackNumberOfItems)
 		{
-			Ball[] array = componentsInChildren;
-			foreach (Ball ball in array)
+			foreach (Ball ball in balls)
 			{
 				// Eligible means a colour ball, no more than 0.5 above meshMaxPosY, and not
 				// already chained, clouded or frozen.
 				if (!(ball.transform.position.y > Mover.Instance.meshMaxPosY + 0.5f) && ball.isColorBall && !ball.hasChain && !ball.hasCloud && !ball.hasFreeze)
 				{
-					num2++;
+					attackedCount++;
 					list.Add(ball);
 					switch (attackType)
 					{
@@ -170,21 +169,21 @@ public class Boss : MonoBehaviour
 		{
 			// Random picks with repeats. The loop is capped at 500 tries, so a board with too few
 			// eligible balls ends with fewer than attackNumberOfItems.
-			while (num2 < attackNumberOfItems && num3 < num4)
+			while (attackedCount < attackNumberOfItems && tries < maxTries)
 			{
-				num3++;
-				Ball ball2 = componentsInChildren[UnityEngine.Random.Range(0, num)];
-				if (!(ball2.transform.position.y > Mover.Instance.meshMaxPosY + 0.5f) && ball2.isColorBall && !ball2.hasChain && !ball2.hasCloud && !(ball2.mesh == null) && !ball2.hasFreeze)
+				tries++;
+				Ball ball = balls[UnityEngine.Random.Range(0, ballCount)];
+				if (!(ball.transform.position.y > Mover.Instance.meshMaxPosY + 0.5f) && ball.isColorBall && !ball.hasChain && !ball.hasCloud && !(ball.mesh == null) && !ball.hasFreeze)
 				{
-					num2++;
-					list.Add(ball2);
+					attackedCount++;
+					list.Add(ball);
 					switch (attackType)
 					{
 					case BossAttackType.Chain:
-						ball2.AddChain();
+						ball.AddChain();
 						break;
 					case BossAttackType.Cloud:
-						ball2.AddCloud();
+						ball.AddCloud();
 						break;
 					}
 				}
@@ -220,58 +219,58 @@ public class Boss : MonoBehaviour
 			}
 		}
 		yield return new WaitForSeconds(0.2f);
-		foreach (Ball attackedBall2 in attackedBalls)
+		foreach (Ball attackedBall in attackedBalls)
 		{
 			switch (attackType)
 			{
 			case BossAttackType.Chain:
-				if (attackedBall2.Chain != null)
+				if (attackedBall.Chain != null)
 				{
-					attackedBall2.Chain.SetActive(true);
+					attackedBall.Chain.SetActive(true);
 				}
 				break;
 			case BossAttackType.Cloud:
-				if (attackedBall2.Cloud != null)
+				if (attackedBall.Cloud != null)
 				{
-					attackedBall2.Cloud.SetActive(true);
+					attackedBall.Cloud.SetActive(true);
 				}
 				break;
 			}
 		}
 		yield return new WaitForSeconds(0.2f);
-		foreach (Ball attackedBall3 in attackedBalls)
+		foreach (Ball attackedBall in attackedBalls)
 		{
 			switch (attackType)
 			{
 			case BossAttackType.Chain:
-				if (attackedBall3.Chain != null)
+				if (attackedBall.Chain != null)
 				{
-					attackedBall3.Chain.SetActive(false);
+					attackedBall.Chain.SetActive(false);
 				}
 				break;
 			case BossAttackType.Cloud:
-				if (attackedBall3.Cloud != null)
+				if (attackedBall.Cloud != null)
 				{
-					attackedBall3.Cloud.SetActive(false);
+					attackedBall.Cloud.SetActive(false);
 				}
 				break;
 			}
 		}
 		yield return new WaitForSeconds(0.3f);
-		foreach (Ball attackedBall4 in attackedBalls)
+		foreach (Ball attackedBall in attackedBalls)
 		{
 			switch (attackType)
 			{
 			case BossAttackType.Chain:
-				if (attackedBall4.Chain != null)
+				if (attackedBall.Chain != null)
 				{
-					attackedBall4.Chain.SetActive(true);
+					attackedBall.Chain.SetActive(true);
 				}
 				break;
 			case BossAttackType.Cloud:
-				if (attackedBall4.Cloud != null)
+				if (attackedBall.Cloud != null)
 				{
-					attackedBall4.Cloud.SetActive(true);
+					attackedBall.Cloud.SetActive(true);
 				}
 				break;
 			}
