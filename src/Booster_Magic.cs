@@ -275,7 +275,7 @@ public class Booster_Magic : Booster
 
             highlightedPrefabs.Clear();
 
-            GameObject explode_prefab = GameObject.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject explode_prefab = GameObject.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
             explode_prefab.transform.SetParent(transform, false);
 
             var explodeMain = explode_prefab.GetComponent<ParticleSystem>().main;

@@ -265,7 +265,7 @@ public class Booster_Rainbow : Booster
         }
 
         // The explosion effect spawns as a child of the booster at its local origin.
-        GameObject explode_prefab = GameObject.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject explode_prefab = GameObject.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
         explode_prefab.transform.SetParent(transform, false);
     }
 
