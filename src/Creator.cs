@@ -356,7 +356,7 @@ public void LoadMap(int[] pMap)
                 {
                     // Type 12 is the anchor ball that locks the rounded level. It never gets a
                     // cloud or chain.
-                    if ((digits - currentDigits) == 12)
+                    if ((digits - currentDigits) == (int)BallType.centerball)
                     {
                         GameObject obj2 = CreateBall(square.transform.position, (BallType)(digits - currentDigits), false, i);
 						var ball = obj2.GetComponent<Ball>();
@@ -729,7 +729,7 @@ public GameObject createCard(Vector3 vec, CardType type = CardType.card_2)
     go.transform.localScale = Vector3.one;
 
     // Card codes start at 47, so this gives a sprite index that starts at 0.
-    int position = (int)type - 47;
+    int position = (int)type - (int)CardType.card_2;
     go.GetComponent<Card>().target.GetComponent<SpriteRenderer>().sprite = card_sprites[position];
     return go.gameObject;
 }
