@@ -358,8 +358,8 @@ public void LoadMap(int[] pMap)
                     // cloud or chain.
                     if ((digits - currentDigits) == (int)BallType.centerball)
                     {
-                        GameObject obj2 = CreateBall(square.transform.position, (BallType)(digits - currentDigits), false, i);
-						var ball = obj2.GetComponent<Ball>();
+                        GameObject obj = CreateBall(square.transform.position, (BallType)(digits - currentDigits), false, i);
+						var ball = obj.GetComponent<Ball>();
 						ball.isTarget = true;
 						LockLevelRounded.anchor = ball;
                         square.AddObject(ball);
@@ -468,47 +468,47 @@ public void LoadMap(int[] pMap)
                             _2.AddObject(cBig.GetComponent<Card_Big>());
                             square.AddObject(cBig.GetComponent<Card_Big>());
 
-                            List<MeshPoint> _nearbyList = new List<MeshPoint>();
-                            _nearbyList.Add(square);
-                            _nearbyList.Add(_1);
-                            _nearbyList.Add(_2);
-                            cBig.GetComponent<Card_Big>().Meshes = _nearbyList;
-
                             List<MeshPoint> _outList = new List<MeshPoint>();
+                            _outList.Add(square);
+                            _outList.Add(_1);
+                            _outList.Add(_2);
+                            cBig.GetComponent<Card_Big>().Meshes = _outList;
+
+                            List<MeshPoint> _nearbyList = new List<MeshPoint>();
                             foreach (MeshPoint item in square.nearbyMeshes)
                             {
                                 if (item.meshObject == null)
                                 {
-                                    _outList.Add(item);
+                                    _nearbyList.Add(item);
                                 }
                                 else if (item.meshObject != cBig)
                                 {
-                                    _outList.Add(item);
+                                    _nearbyList.Add(item);
                                 }
                             }
                             foreach (MeshPoint item in _1.nearbyMeshes)
                             {
                                 if (item.meshObject == null)
                                 {
-                                    _outList.Add(item);
+                                    _nearbyList.Add(item);
                                 }
                                 else if (item.meshObject != cBig)
                                 {
-                                    _outList.Add(item);
+                                    _nearbyList.Add(item);
                                 }
                             }
                             foreach (MeshPoint item in _2.nearbyMeshes)
                             {
                                 if (item.meshObject == null)
                                 {
-                                    _outList.Add(item);
+                                    _nearbyList.Add(item);
                                 }
                                 else if (item.meshObject != cBig)
                                 {
-                                    _outList.Add(item);
+                                    _nearbyList.Add(item);
                                 }
                             }
-                            cBig.GetComponent<Card_Big>().NearbyMeshes = _outList;
+                            cBig.GetComponent<Card_Big>().NearbyMeshes = _nearbyList;
                         }
                     }
                     else {

@@ -62,34 +62,34 @@ public class LevelData
 		var failedCount2 = GetAfterFailedCountFromFile(level, 2);
 		var failedCount3 = GetAfterFailedCountFromFile(level, 3);
 		var failedCount4 = GetAfterFailedCountFromFile(level, 4);
-		var t = 0;
+		var modification = 0;
 		// A stored OpenLevelModification forces that variant once and is deleted, skipping the
 		// failure thresholds.
-		t = PlayerPrefs.GetInt("OpenLevelModification", 0);
+		modification = PlayerPrefs.GetInt("OpenLevelModification", 0);
 		if (PlayerPrefs.HasKey("OpenLevelModification"))
 		{
 			PlayerPrefs.DeleteKey("OpenLevelModification");
 			PlayerPrefs.Save();
 		}else if (failedCount4 > 0 && failedCount >= failedCount4)
         {
-			t = 4;
+			modification = 4;
         }
 		else if(failedCount3 > 0 && failedCount >= failedCount3)
         {
-			t = 3;
+			modification = 3;
         }
 		else if (failedCount2 > 0 && failedCount >= failedCount2)
 		{
-			t = 2;
+			modification = 2;
 		}
 		else if (failedCount1 > 0 && failedCount >= failedCount1)
 		{
-			t = 1;
+			modification = 1;
 		}
-		levelType = t;
+		levelType = modification;
 		// Cleared before parsing because ProcessGameDataFromString only adds to the set.
 		colorsLevel.Clear();
-		LoadDataFromLocal(level, t);
+		LoadDataFromLocal(level, modification);
 	}
 
 	public static void LoadLevelFromEditor(int lvl)
@@ -103,8 +103,8 @@ public class LevelData
 	}
 
 	/// <summary>
-	/// Falls back to the plain level file when the variant file is absent, so t = 0 normally loads
-	/// Levels/&lt;n&gt;.
+	/// Falls back to the plain level file when the variant file is absent, so modification 0 normally
+	/// loads Levels/&lt;n&gt;.
 	/// </summary>
 	public static void LoadDataFromLocal(int currentLevel, int modification = 1)
 	{
@@ -247,10 +247,10 @@ public class LevelData
 			}else if (rawLine.StartsWith(s_STARS, StringComparison.OrdinalIgnoreCase))
 			{
 				var majorData = rawLine.Replace(s_STARS, string.Empty).Trim();
-				var colAndRow = majorData.Split(s_lomitko, StringSplitOptions.RemoveEmptyEntries);
-				star1 = int.Parse(colAndRow[0]);
-				star2 = int.Parse(colAndRow[1]);
-				star3 = int.Parse(colAndRow[2]);
+				var starScores = majorData.Split(s_lomitko, StringSplitOptions.RemoveEmptyEntries);
+				star1 = int.Parse(starScores[0]);
+				star2 = int.Parse(starScores[1]);
+				star3 = int.Parse(starScores[2]);
 			}
 			else if (rawLine.StartsWith(s_AFTERFAILEDCOUNT, StringComparison.OrdinalIgnoreCase))
 			{
@@ -284,39 +284,39 @@ public class LevelData
 		// map colors and a limit of 4 adds 2.
 		if (colorsLevel.Count < colors)
 		{
-			var hashSet = new List<BallType>();
+			var candidateColors = new List<BallType>();
 			if (!colorsLevel.Contains(BallType.yellow))
 			{
-				hashSet.Add(BallType.yellow);
+				candidateColors.Add(BallType.yellow);
 			}
 			if (!colorsLevel.Contains(BallType.red))
 			{
-				hashSet.Add(BallType.red);
+				candidateColors.Add(BallType.red);
 			}
 			if (!colorsLevel.Contains(BallType.blue))
 			{
-				hashSet.Add(BallType.blue);
+				candidateColors.Add(BallType.blue);
 			}
 			if (!colorsLevel.Contains(BallType.green))
 			{
-				hashSet.Add(BallType.green);
+				candidateColors.Add(BallType.green);
 			}
 			if (!colorsLevel.Contains(BallType.violet))
 			{
-				hashSet.Add(BallType.violet);
+				candidateColors.Add(BallType.violet);
 			}
 			for (int i = colorsLevel.Count; i < colors; i++)
 			{
-				var ballType = hashSet[UnityEngine.Random.Range(0, hashSet.Count)];
+				var ballType = candidateColors[UnityEngine.Random.Range(0, candidateColors.Count)];
 				while(colorsLevel.Contains(ballType))
 				{
-					ballType = hashSet[UnityEngine.Random.Range(0, hashSet.Count)];
+					ballType = candidateColors[UnityEngine.Random.Range(0, candidateColors.Count)];
 				}
 				colorsLevel.Add(ballType);
 				// Each picked color leaves the candidate list, so the loop ends when the limit is
 				// met or the five colors are used up.
-				hashSet.Remove(ballType);
-				if(hashSet.Count == 0)
+				candidateColors.Remove(ballType);
+				if(candidateColors.Count == 0)
 				{
 					break;
 				}

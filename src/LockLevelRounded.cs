@@ -28,13 +28,13 @@ public class LockLevelRounded : MonoBehaviour
 	{
 		float rotate = 0;
 		Vector2 startVector = ball.rigibody.velocity;
-		Vector2 diff = ball.rigibody.position;
+		Vector2 ballPosition = ball.rigibody.position;
 
-		Vector2 diff2 = anchorPosition - diff;
+		Vector2 diff = anchorPosition - ballPosition;
 
 		// The sign comes from the z of the cross product, so the level turns according to which
 		// side of the anchor the ball passes.
-		rotate = SignedAngle(diff2, startVector) * -1;
+		rotate = SignedAngle(diff, startVector) * -1;
 
 		StartCoroutine(RotateObject(rotate, 1.5f));
 

@@ -36,10 +36,10 @@ public class Mover : MonoBehaviour
 		
 		// Balls are ranked by row * columns + column, so a higher index means a lower or later
 		// cell; only a higher index replaces the tracked ball.
-		var lastIndex = (meshObject.mesh.row * Creator.Instance.columns) + meshObject.mesh.column;
-		var thisIndex = (lastMeshObject.mesh.row * Creator.Instance.columns) + lastMeshObject.mesh.column;
+		var thisIndex = (meshObject.mesh.row * Creator.Instance.columns) + meshObject.mesh.column;
+		var lastIndex = (lastMeshObject.mesh.row * Creator.Instance.columns) + lastMeshObject.mesh.column;
 
-		if(lastIndex > thisIndex)
+		if(thisIndex > lastIndex)
 		{
 			lastMeshObject = meshObject;
 			// Delayed by 0.2s so several balls added in one burst trigger a single scroll;
@@ -138,9 +138,9 @@ public class Mover : MonoBehaviour
 			boosterBorder.localPosition = newPos;
 		}
 
-		var animTime = 3f;
+		var speed = 3f;
 		// Speed of 3 units per second, capped at 5 seconds, so a 6-unit move takes 2 seconds.
-		var duration = Mathf.Abs(Creator.Instance.Meshes.transform.position.y - finishPosition) / animTime;
+		var duration = Mathf.Abs(Creator.Instance.Meshes.transform.position.y - finishPosition) / speed;
 		
 		if (duration > 5f)
 			duration = 5f;
