@@ -246,12 +246,12 @@ public class Booster_Magic : Booster
 
             // Assumes every ColorBallScript sits on an object with a Ball component; the glow is
             // hidden for clouded balls.
-            bool mesh_has_cloud2 = item.GetComponent<Ball>().hasCloud;
-            Booster_Magic_Highlight b = highlight.GetComponent<Booster_Magic_Highlight>();
+            bool item_has_cloud = item.GetComponent<Ball>().hasCloud;
+            Booster_Magic_Highlight marker = highlight.GetComponent<Booster_Magic_Highlight>();
 
-            b.SetColor(toHighlightColor, mesh_has_cloud2);
+            marker.SetColor(toHighlightColor, item_has_cloud);
 
-            highlightedPrefabs.Add(b);
+            highlightedPrefabs.Add(marker);
         }
 
     }
@@ -275,10 +275,10 @@ public class Booster_Magic : Booster
 
             highlightedPrefabs.Clear();
 
-            GameObject explode_prefab = GameObject.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
-            explode_prefab.transform.SetParent(transform, false);
+            GameObject explosion = GameObject.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
+            explosion.transform.SetParent(transform, false);
 
-            var explodeMain = explode_prefab.GetComponent<ParticleSystem>().main;
+            var explodeMain = explosion.GetComponent<ParticleSystem>().main;
             switch(toHighlightColor)
             {
                 case BallType.blue:

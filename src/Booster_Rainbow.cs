@@ -188,16 +188,16 @@ public class Booster_Rainbow : Booster
             if (item.meshObject.mesh == null)
                 continue;
 
-            Ball currentBalls = (Ball)item.meshObject;
+            Ball currentBall = (Ball)item.meshObject;
             list.Clear();
             queue.Clear();
-            queue.Enqueue(currentBalls);
+            queue.Enqueue(currentBall);
 
-            list.Add(currentBalls);
+            list.Add(currentBall);
             // Flood fill over same-coloured neighbours; checkedList marks visited balls and each
             // step adds actionDelayOffset, so pops ripple outward from the start ball.
-            currentBalls.checkedList = true;
-            currentBalls.SetActionDelay(MeshPoint.actionDelayOffset);
+            currentBall.checkedList = true;
+            currentBall.SetActionDelay(MeshPoint.actionDelayOffset);
 
             while (queue.Any())
             {
@@ -208,7 +208,7 @@ public class Booster_Rainbow : Booster
 
                     if (sameColorBall != null && sameColorBall != this && sameColorBall.colorBall != null)
                     {
-                        if (currentBalls.colorBall != null && sameColorBall.colorBall.mainColor == currentBalls.colorBall.mainColor && !sameColorBall.checkedList)
+                        if (currentBall.colorBall != null && sameColorBall.colorBall.mainColor == currentBall.colorBall.mainColor && !sameColorBall.checkedList)
                         {
                             // Chained or frozen balls stop the fill at that branch and are not
                             // removed.
@@ -265,17 +265,17 @@ public class Booster_Rainbow : Booster
         }
 
         // The explosion effect spawns as a child of the booster at its local origin.
-        GameObject explode_prefab = GameObject.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
-        explode_prefab.transform.SetParent(transform, false);
+        GameObject explosion = GameObject.Instantiate(explosion_prefab, Vector3.zero, Quaternion.identity);
+        explosion.transform.SetParent(transform, false);
     }
 
     public override void Explode()
     {
         GetComponent<Animation>().Play(Strings.explode);
-        var prefab = EZ_Pooling.EZ_PoolManager.Spawn(Creator.Instance.explosion_prefab.transform, gameObject.transform.position, Quaternion.identity).gameObject;
-        prefab.transform.parent = Creator.Instance.NewBalls.transform;
+        var explosion = EZ_Pooling.EZ_PoolManager.Spawn(Creator.Instance.explosion_prefab.transform, gameObject.transform.position, Quaternion.identity).gameObject;
+        explosion.transform.parent = Creator.Instance.NewBalls.transform;
 
-        Spine.Unity.SkeletonAnimation anim = prefab.GetComponent<Spine.Unity.SkeletonAnimation>();
+        Spine.Unity.SkeletonAnimation anim = explosion.GetComponent<Spine.Unity.SkeletonAnimation>();
         anim.AnimationName = string.Empty;
         anim.AnimationName = Strings.animation;
 

@@ -51,9 +51,9 @@ public class TargetIcon : MonoBehaviour
     }
   }
 
-  void SetIcon(int num)
+  void SetIcon(int index)
   {
-    GetComponent<Image>().sprite = targets[num];
+    GetComponent<Image>().sprite = targets[index];
     GetComponent<Image>().SetNativeSize();
   }
 }
