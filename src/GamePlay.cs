@@ -665,9 +665,7 @@ public class GamePlay : MonoBehaviour
 		// update score
 		Score += value;
 
-		GameObject texpos = popupScoreSmall;
-
-		GameObject textpop = EZ_PoolManager.Spawn(texpos.transform, snap.transform.position, Quaternion.identity).gameObject;
+		GameObject textpop = EZ_PoolManager.Spawn(popupScoreSmall.transform, snap.transform.position, Quaternion.identity).gameObject;
 		textpop.GetComponent<PopupSnapToMeshPoint>().snap = snap.gameObject;
 
 		textpop.transform.GetComponentInChildren<TextMeshProUGUI>().text = value.ToString();
