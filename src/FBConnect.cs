@@ -250,9 +250,9 @@ public class FBConnect : MonoBehaviour {
             callbackFct = null;
             return;
         }
-        IDictionary<string, object> responce = result.ResultDictionary;
+        IDictionary<string, object> response = result.ResultDictionary;
 
-        if (responce == null)
+        if (response == null)
         {
             //Fb Request issue
             if (callbackFct != null)
@@ -260,7 +260,7 @@ public class FBConnect : MonoBehaviour {
             callbackFct = null;
             return;
         }
-        if (!responce.ContainsKey("data"))
+        if (!response.ContainsKey("data"))
         {
             //Fb Request issue
             if (callbackFct != null)
@@ -269,7 +269,7 @@ public class FBConnect : MonoBehaviour {
             return;
         }
         // A response with a different shape throws InvalidCastException here.
-        List<object> data = (List<object>)responce["data"];
+        List<object> data = (List<object>)response["data"];
 
         Dictionary<string, object> friend = new Dictionary<string, object>();
 

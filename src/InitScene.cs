@@ -145,14 +145,14 @@ public class InitScene : MonoBehaviour {
 
     private bool CheckRateOnce()
     {
-        bool checkForNoComputerUse = false;
+        bool rateEnabled = false;
         if (FirebaseManager.IsAvailable())
         {
             if (!FirebaseRemoteConfig.Keys.Contains("rate_android"))
             {
                 return false;
             }
-            checkForNoComputerUse = FirebaseRemoteConfig.GetValue("rate_android").BooleanValue;
+            rateEnabled = FirebaseRemoteConfig.GetValue("rate_android").BooleanValue;
             if (!FirebaseRemoteConfig.Keys.Contains("rate_coins"))
             {
                 return false;
@@ -164,16 +164,16 @@ public class InitScene : MonoBehaviour {
         {
             return false;
         }
-        if (checkForNoComputerUse)
+        if (rateEnabled)
         {
             // The date is stored before the popup is shown, so this prompt is offered at most once
             // per local calendar day. That holds even when the RateOnce popup is null; the method
             // still returns true and the other map prompts stay suppressed.
-            string endOfDay = DateTime.Now.ToString("yyyy-MM-dd");
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
             string rateOnceDateStr = PlayerPrefs.GetString("RatedOnceDate", string.Empty);
-            if (endOfDay.Equals(rateOnceDateStr) == false && InitScript.user.ratedOnce < 1 && LevelsMap.lastUnlockedNumber > 15 && previousScene == SceneType.Game && InitScript.user.gems.count < 30)
+            if (today.Equals(rateOnceDateStr) == false && InitScript.user.ratedOnce < 1 && LevelsMap.lastUnlockedNumber > 15 && previousScene == SceneType.Game && InitScript.user.gems.count < 30)
             {
-                PlayerPrefs.SetString("RatedOnceDate", endOfDay);
+                PlayerPrefs.SetString("RatedOnceDate", today);
                 PlayerPrefsSave.Save();
                 if (Popups_Base.Instance.RateOnce != null)
                 {

@@ -27,32 +27,32 @@ public class LocalizationManager : MonoBehaviour
     {
         LanguageManager.SetDontDestroyOnLoad();
         
-        SmartCultureInfo curretCulture = LanguageManager.Instance.GetDeviceCultureIfSupported();
+        SmartCultureInfo currentCulture = LanguageManager.Instance.GetDeviceCultureIfSupported();
         // Null when the device culture isn't supported, and then the language is left unchanged.
-        if (curretCulture != null)
+        if (currentCulture != null)
         {
             //Here you can add specials languages if you want
-            if (curretCulture.languageCode == "ar")
+            if (currentCulture.languageCode == "ar")
             {
                 currentFontID = 0;
             }
-            else if (curretCulture.languageCode == "ja")
+            else if (currentCulture.languageCode == "ja")
             {
                 currentFontID = 1;
             }
-            else if (curretCulture.languageCode == "ko")
+            else if (currentCulture.languageCode == "ko")
             {
                 currentFontID = 2;
             }
 
-            LanguageManager.Instance.ChangeLanguage(curretCulture);
+            LanguageManager.Instance.ChangeLanguage(currentCulture);
         }
     }
     
     public static bool IsSetToEnglish()
     {
-        SmartCultureInfo curretCulture = LanguageManager.Instance.CurrentlyLoadedCulture;
-        if (curretCulture != null && curretCulture.languageCode == "en")
+        SmartCultureInfo currentCulture = LanguageManager.Instance.CurrentlyLoadedCulture;
+        if (currentCulture != null && currentCulture.languageCode == "en")
         {
             return true;
         }
