@@ -232,8 +232,8 @@ public class FBConnect : MonoBehaviour {
         {
             // PlayerPrefs stores only strings and numbers, so the picture is kept as
             // Base64-encoded JPEG text.
-            string str = System.Convert.ToBase64String(result.Texture.EncodeToJPG());
-            PlayerPrefs.SetString("FBProfilePicture", str);
+            string picture = System.Convert.ToBase64String(result.Texture.EncodeToJPG());
+            PlayerPrefs.SetString("FBProfilePicture", picture);
             PlayerPrefsSave.Save();
         }
     }
@@ -278,19 +278,19 @@ public class FBConnect : MonoBehaviour {
         foreach (object item in data)
         {
             friend = (Dictionary<string, object>)item;
-            IDictionary<string, object> p;
+            IDictionary<string, object> picture;
             if (friend.ContainsKey("picture"))
             {
-                p = (Dictionary<string, object>)friend["picture"];
+                picture = (Dictionary<string, object>)friend["picture"];
             }
             else
             {
                 continue;
             }
-            IDictionary<string, object> pd;
-            if (p.ContainsKey("data"))
+            IDictionary<string, object> pictureData;
+            if (picture.ContainsKey("data"))
             {
-                pd = (Dictionary<string, object>)p["data"];
+                pictureData = (Dictionary<string, object>)picture["data"];
             }
             else
             {
@@ -309,9 +309,9 @@ public class FBConnect : MonoBehaviour {
             {
                 continue;
             }
-            if (pd.ContainsKey("url"))
+            if (pictureData.ContainsKey("url"))
             {
-                f.pictureURL = pd["url"].ToString();
+                f.pictureURL = pictureData["url"].ToString();
             }
             else
             {

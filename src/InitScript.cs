@@ -77,12 +77,12 @@ public class InitScript : MonoBehaviour
             // always added, so the else branch never runs for i == 1.
             if (PlayerPrefs.HasKey("Score" + i) || i == 1)
             {
-                LevelStats l = new LevelStats();
-                l.score = score;
-                l.stars = stars;
-                l.winCount = win;
-                l.failedCount = failed;
-                user.levels.Add(i, l);
+                LevelStats stats = new LevelStats();
+                stats.score = score;
+                stats.stars = stars;
+                stats.winCount = win;
+                stats.failedCount = failed;
+                user.levels.Add(i, stats);
             }
             else
             {
@@ -111,9 +111,9 @@ public class InitScript : MonoBehaviour
             user.SetToNewDailyReward(dailyReward);
         }
 
-        string lista = PlayerPrefs.GetString("DailyRewardList");
+        string dailyRewardList = PlayerPrefs.GetString("DailyRewardList");
 
-        if (string.IsNullOrEmpty(lista))
+        if (string.IsNullOrEmpty(dailyRewardList))
         {
             user.dailyRewards = new TimestampList();
             // Stored as a string of file time, in 100-ns ticks since 1601 UTC, taken one day
@@ -124,7 +124,7 @@ public class InitScript : MonoBehaviour
         }
         else
         {
-            user.dailyRewards = JsonUtility.FromJson<TimestampList>(lista);
+            user.dailyRewards = JsonUtility.FromJson<TimestampList>(dailyRewardList);
         }
 
         user.fireBooster.count = PlayerPrefs.GetInt("FireBooster");
@@ -269,8 +269,8 @@ public class InitScript : MonoBehaviour
         if (LevelsMap.newAreaLevels.Contains(level))
         {
             // 1-based position in newAreaLevels. The third entry reports 3.
-            int raw = Array.IndexOf(LevelsMap.newAreaLevels, level) + 1;
-            Achievements.Instance.SetValueAchievement(AchievementType.Unlock7Episodes, raw);
+            int area = Array.IndexOf(LevelsMap.newAreaLevels, level) + 1;
+            Achievements.Instance.SetValueAchievement(AchievementType.Unlock7Episodes, area);
         }
     }
 
