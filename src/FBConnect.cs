@@ -89,7 +89,7 @@ public class FBConnect : MonoBehaviour {
                 // order.
                 FB.API(requestMe, HttpMethod.GET, APICallback);
                 FB.API(requestProfilePic, HttpMethod.GET, ProfilePhotoCallback);
-                FB.API(requestInvitableFriends, Facebook.Unity.HttpMethod.GET, AllFriendsCallback);
+                FB.API(requestInvitableFriends, HttpMethod.GET, AllFriendsCallback);
 
             }
 

@@ -66,7 +66,7 @@ public class FBShareButton : MonoBehaviour
         System.Uri url = new System.Uri("http://www.puzzle-studio.example/test_php.php?level=" + level_number + "&stars=" + stars + "&points=" + score);
         FB.FeedShare(string.Empty, url, string.Empty, string.Empty, string.Empty, null, string.Empty, ShareCallback);
     }
-    private void ShareCallback(Facebook.Unity.IShareResult result)
+    private void ShareCallback(IShareResult result)
     {
         // A result that is neither cancelled nor failed marks the button shared.
         if (!result.Cancelled && string.IsNullOrEmpty(result.Error))

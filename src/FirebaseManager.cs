@@ -30,8 +30,7 @@ public class FirebaseManager : MonoBehaviour
         {
             if (_Instance == null)
             {
-                GameObject go = new GameObject("FirebaseManager");
-                _Instance = go.AddComponent<FirebaseManager>();
+                _Instance = new GameObject("FirebaseManager").AddComponent<FirebaseManager>();
             }
             return _Instance;
         }

@@ -72,7 +72,7 @@ public class LocalizationManager : MonoBehaviour
             TMP_FontAsset newFont = textlabel.font.fallbackFontAssets[currentFontID];
             // Builds a fallback material from the label's current material and the new font's
             // material.
-            Material newMaterial = TMPro.TMP_MaterialManager.GetFallbackMaterial(textlabel.fontMaterial, newFont.material);
+            Material newMaterial = TMP_MaterialManager.GetFallbackMaterial(textlabel.fontMaterial, newFont.material);
             currentFontHash = newFont.hashCode;
             textlabel.font = newFont;
             textlabel.fontMaterial = newMaterial;
