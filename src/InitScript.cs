@@ -164,7 +164,7 @@ public class InitScript : MonoBehaviour
         {
             // While a refill is running, lives are LifesMax minus (repeat + 1), clamped to 0..5.
             // For example, repeat 2 gives 5 - 3 = 2 lives.
-            user.SetLifes(Mathf.Clamp(LifesMax - (timerRefillLife.repeat + 1), 0, 5));
+            user.SetLifes(Mathf.Clamp(LifesMax - (timerRefillLife.repeat + 1), 0, LifesMax));
         }
 
         timerLockedLevel.OnComplete += OnTimerLockedLevelComplete;
