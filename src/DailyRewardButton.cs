@@ -27,14 +27,14 @@ public class DailyRewardButton : MonoBehaviour
         {
             // totalDays counts whole UTC calendar days since the stored timestamp, not 24-hour
             // periods.
-            System.DateTime the_stateDate = StringToDateTime.ToDateTime(InitScript.user.dailyRewards.timestamp);
+            System.DateTime stateDate = StringToDateTime.ToDateTime(InitScript.user.dailyRewards.timestamp);
 
-            int the_maxValue = System.Linq.Enumerable.Max(InitScript.user.dailyRewards.list);
-            int totalDays = (int)(System.DateTime.UtcNow.Date - the_stateDate.Date).TotalDays;
+            int maxDay = System.Linq.Enumerable.Max(InitScript.user.dailyRewards.list);
+            int totalDays = (int)(System.DateTime.UtcNow.Date - stateDate.Date).TotalDays;
 
             // Example: with day 3 as the highest claimed and one day elapsed, day 4 is claimable,
             // day 5 and later are locked, and unclaimed earlier days are missed.
-            if (the_maxValue + totalDays < day)
+            if (maxDay + totalDays < day)
             {
                 SetLocked();
             }
@@ -42,7 +42,7 @@ public class DailyRewardButton : MonoBehaviour
             {
                 // Day 1 is also claimable when the highest recorded day is 0, however many days
                 // have passed.
-                if ((the_maxValue + totalDays == day) || ((the_maxValue == 0) && (day == 1)))
+                if ((maxDay + totalDays == day) || ((maxDay == 0) && (day == 1)))
                 {
                     SetWaitingToReward();
                 }

@@ -75,10 +75,10 @@ public class Popup_MenuPlay : Popup
 
         // Stars are read from a per-level key padded to three digits; level 7 reads
         // "Level.007.StarsCount".
-        int num = PlayerPrefs.GetInt(string.Format("Level.{0:000}.StarsCount", LevelData.level), 0);
-        star1.SetActive(num > 0);
-        star2.SetActive(num > 1);
-        star3.SetActive(num > 2);
+        int stars = PlayerPrefs.GetInt(string.Format("Level.{0:000}.StarsCount", LevelData.level), 0);
+        star1.SetActive(stars > 0);
+        star2.SetActive(stars > 1);
+        star3.SetActive(stars > 2);
 
         // A count of -1 marks a potion as not yet unlocked; it is then hidden behind a lock.
         elixir1Locked = InitScript.user.elixir1.count == -1;
@@ -117,11 +117,11 @@ public class Popup_MenuPlay : Popup
             elixir2Label.transform.parent.gameObject.SetActive(false);
         }
 
-        bool temp = false;
+        bool isHardLevel = false;
         if(LevelsMap.hardLevels.Contains(LevelData.level))
         {
             ribbon.sprite = ribbonHardLevel;
-            temp = true;
+            isHardLevel = true;
         }
         else
         {
@@ -129,7 +129,7 @@ public class Popup_MenuPlay : Popup
         }
         // The hard-level title is a fixed English string, so other languages fall back to the
         // numbered level title.
-        if(temp && LocalizationManager.IsSetToEnglish())
+        if(isHardLevel && LocalizationManager.IsSetToEnglish())
         {
             level.text = "Hard Level";
         }
