@@ -24,7 +24,7 @@ public class Popup_Achievements : Popup
             // (see below).
             for (int i = 1; i < count; i++)
             {
-                GameObject cell = UnityEngine.Object.Instantiate(cell_prefab.gameObject, Vector3.zero, Quaternion.identity);
+                GameObject cell = Instantiate(cell_prefab.gameObject, Vector3.zero, Quaternion.identity);
                 // Each cell is 160 units tall and centred in its slot, so cell 1 sits at y = -240
                 // and cell 2 at y = -400.
                 Vector3 pos = new Vector3(217.5f, -160 * i - 80, 0);

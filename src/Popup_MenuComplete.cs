@@ -90,7 +90,7 @@ public class Popup_MenuComplete : Popup {
         // The booster is still granted on retry, but no popup is shown, so the play menu can open.
         ShouldUnlockBooster(false);
 
-        (Popups_Base.Instance.MenuPlay).Show(false);
+        Popups_Base.Instance.MenuPlay.Show(false);
     }
 
     public override void CloseMenu() {

@@ -62,7 +62,7 @@ public class Popup_MenuGameOver : Popup {
 
             GamePlay.Instance.GameStatus = GameStatus.Starting;
 
-            (Popups_Base.Instance.MenuPlay).Show(false);
+            Popups_Base.Instance.MenuPlay.Show(false);
 
         } else {
             Popups_Base.Instance.MenuBuyLifes.Show(false);

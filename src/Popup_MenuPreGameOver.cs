@@ -29,7 +29,7 @@ public class Popup_MenuPreGameOver : Popup
             GamePlay.Instance.GameStatus = GameStatus.Playing;
             Mover.Instance.MoveMesh();
             Catapult.Instance.CreateBallForBox();
-            GameObject boost = Instantiate(BoostersPicker.Instance.boosterRainbow_prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject boost = Instantiate(BoostersPicker.Instance.boosterRainbow_prefab, Vector3.zero, Quaternion.identity);
             // The free booster is marked so using it does not take from the player's stock.
             boost.GetComponent<Booster>().spendBooster =false;
             Catapult.Instance.PushBoosterToCatapult(boost.GetComponent<Ball>());
