@@ -204,7 +204,7 @@ public class Booster_Bomb : Booster
         ballAnimation.AnimationName = string.Empty;
         ballAnimation.AnimationName = Strings.animation;
         transform.DOKill();
-        iTween.Stop ((gameObject));
+        iTween.Stop (gameObject);
         Destroy (circleCollider);
         Destroy (rigibody);
         Destroy (transform.GetChild(0).gameObject);

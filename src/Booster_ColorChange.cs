@@ -309,7 +309,7 @@ public class Booster_ColorChange : Booster
             mesh.RemoveObject();
         }
         transform.DOKill();
-        iTween.Stop ((gameObject));
+        iTween.Stop (gameObject);
         Destroy (circleCollider);
         Destroy (rigibody);
         Destroy (transform.GetChild(0).gameObject);

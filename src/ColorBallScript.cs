@@ -378,7 +378,7 @@ public class ColorBallScript : MonoBehaviour
     public void ReplaceRandomColor(BallType toChange)
     {
         // Values above 6 are ignored.
-        if ((int)toChange > (int)BallType.random)
+        if (toChange > BallType.random)
             return;
 
         // Keeps colorsCount in step before the bubble changes colour.

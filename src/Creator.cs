@@ -528,7 +528,7 @@ public void LoadMap(int[] pMap)
             // Every column of the first row gets a star, even if the map leaves it empty.
             if(LevelData.mode == ModeGame.Adventure && i == 0)
             {
-                GameObject obj = ((GameObject)Instantiate(Resources.Load("Prefabs/TargetStar"), GetSquare((i), j).transform.position, Quaternion.identity));
+                GameObject obj = (GameObject)Instantiate(Resources.Load("Prefabs/TargetStar"), GetSquare(i, j).transform.position, Quaternion.identity);
                 obj.transform.parent = Meshes.transform;
                 obj.transform.Rotate(0f, 0f, UnityEngine.Random.Range(0f, 360f));
                 GamePlay.Instance.TargetCounter++;
